@@ -1,0 +1,9 @@
+namespace MobileCommander.Devices
+{
+    public class BluetoothLEDeviceFactory
+    {
+        public BluetoothLEDeviceFactory()
+        {
+        }
+    }
+}

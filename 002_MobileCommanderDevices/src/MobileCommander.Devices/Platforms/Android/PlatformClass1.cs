@@ -1,0 +1,9 @@
+namespace Devices
+{
+    public class PlatformClass1
+    {
+        public PlatformClass1()
+        {
+        }
+    }
+}

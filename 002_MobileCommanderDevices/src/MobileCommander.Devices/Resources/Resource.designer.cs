@@ -1,0 +1,9 @@
+namespace MobileCommander.Devices
+{
+    public class Resource : _Microsoft.Android.Resource.Designer.Resource
+    {
+        public Resource()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using MobileCommander.Maui.Interfaces;
+
+namespace MobileCommander.Maui.Models;
+
+public partial class ProductCategory : ObservableObject, IIdentifiable
+{
+	public int Id { get; set; }
+
+	public string Name { get; set; }
+
+	public string ImageSource { get; set; }
+
+	[ObservableProperty]
+    private Color _backgroundColor;
+}

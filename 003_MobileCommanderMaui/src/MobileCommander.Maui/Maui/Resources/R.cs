@@ -1,0 +1,7 @@
+namespace MobileCommander.Maui;
+
+public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant {
+	
+	public Resource () {
+	}
+}

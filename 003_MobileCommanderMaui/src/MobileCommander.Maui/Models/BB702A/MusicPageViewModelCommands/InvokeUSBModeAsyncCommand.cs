@@ -1,0 +1,35 @@
+using MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands;
+using MobileCommander.Maui.ViewModels.BB702A;
+using MobileCommander.Devices.Interfaces;
+using MobileCommander.Devices.BB702A;
+using MobileCommander.Maui.Helpers;
+
+
+namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
+{
+  public class InvokeUSBModeAsyncCommand : InvokeAsyncCommand
+  {
+    static async Task SetToUSBMode(MusicPageViewModel model)
+    {
+      var device = model.Device as BB702ABluetoothDevice;
+      if (device == null){
+        await model.ShowInvalidDeviceAlert();
+        return;
+      }
+      if (device.IsConnected){
+        await model.QueryAllBLESynchronizationStatus();
+        await device.ConfigureAudioInputMode(AudioInputMode.USBAudio);
+        model.USBModeButtonColor = "#1D8ADE";
+        model.MobilePhoneModeButtonColor = "#5d5c5b";
+        model.LocalModeButtonColor = "#5d5c5b";
+      } else {
+        await model.ShowErrorAlertAsync("Please connect to device first");
+      }
+    }
+
+    public override async Task ExecuteAsync(MusicPageViewModel musicPageViewModel)
+    {
+      await SetToUSBMode(musicPageViewModel);
+    }
+  }
+}

@@ -1,0 +1,8 @@
+using MobileCommander.Maui.ViewModels.BB702A;
+
+namespace MobileCommander.Maui.Models.BB702A.ProductPageViewModelCommands;
+
+public abstract class InvokeAsyncCommand : InvokeCommand
+{
+    public abstract Task ExecuteAsync(ProductPageViewModel productPageViewModel);
+}

@@ -1,0 +1,23 @@
+using MobileCommander.Maui.ViewModels.BB702A;
+
+namespace MobileCommander.Maui.Models.BB702A.ProductPageViewModelCommands;
+
+public class InvokeDeviceConnectedNonAsyncCommand : InvokeNonAsyncCommand
+{
+    private static void StartThreadToNotifyGUI(ProductPageViewModel model)
+    {
+        MainThread.BeginInvokeOnMainThread(() =>
+        {
+            model.TogglePowerCommand.NotifyCanExecuteChanged();
+            model.GoToMusicPageCommand.NotifyCanExecuteChanged();
+        });
+
+        model.SetConnectButtonText("Connected");
+        model.IsDeviceConnected = true;
+    }
+
+    public override void Execute(ProductPageViewModel productPageViewModel)
+    {
+        StartThreadToNotifyGUI(productPageViewModel);
+    }
+}

@@ -1,0 +1,20 @@
+using MobileCommander.Services.Navigation;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+
+namespace MobileCommander.Maui.ViewModels;
+public partial class AccountSignUpPageViewModel : ObservableObject
+{
+    private readonly INavigationService _navigationService;
+
+    public AccountSignUpPageViewModel(INavigationService navigationService)
+    {
+        _navigationService = navigationService;
+    }
+
+    [RelayCommand]
+    private async Task GoBack()
+    {
+        await _navigationService.PopAsync();
+    }
+}

@@ -1,0 +1,7 @@
+namespace MobileCommander.Maui.Enums;
+
+public enum ProductTypeId
+{
+    BB702A,
+    Thermometer
+}

@@ -1,0 +1,6 @@
+namespace MobileCommander.Maui.Interfaces;
+
+public interface IIdentifiable
+{
+    int Id { get; set; }
+}

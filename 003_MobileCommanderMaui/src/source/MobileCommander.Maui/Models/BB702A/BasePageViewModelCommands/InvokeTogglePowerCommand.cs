@@ -1,0 +1,56 @@
+using MobileCommander.Devices.BB702A;
+using MobileCommander.Maui.ViewModels.BB702A;
+using MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands;
+using MobileCommander.Maui.Extensions;
+
+namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands;
+
+public class InvokeTogglePowerCommand : InvokeAsyncCommand
+{
+    public override async Task ExecuteAsync(BasePageViewModel model)
+    {
+        await TogglePower(model);
+    }
+
+    private static async Task TogglePower(BasePageViewModel model)
+    {
+        if(!InvokeCommand.GetIsDeviceReady(model))
+        {
+            await model.ShowErrorAlertAsync("Please connect to device first");
+            return;
+        }
+
+        var selectedDevice = model.Device;
+
+        if (selectedDevice is not BB702ABluetoothDevice device)
+        {
+            await model.ShowInvalidDeviceAlert();
+            return;
+        }
+
+        await model.QueryAllBLESynchronizationStatus();
+        await model.RefreshControlsAsync();
+        model.SetToNormalAppearance();
+
+        if (device.BLESynchronizationStatus.MainSwitchStatus == MainSwitchStatus.Off)
+        {
+            InvokeCommand.ModifyGUIsPowerToOn(model);
+
+            await device.ConfigureMainSwitch(MainSwitchStatus.On);
+
+            await device.ConfigureRockingChairOperatingMode(OperatingMode.Local);
+
+            if (model is MusicPageViewModel vm)
+            {
+                var command = new InvokeLocalModeAsyncCommand();
+                await command.ExecuteAsync(vm);
+            }
+        }
+        else
+        {
+            InvokeCommand.ModifyGUIsPowerToOff(model);
+            await device.ConfigureMainSwitch(MainSwitchStatus.Off);
+            await device.ConfigureRockingChairOperatingMode(OperatingMode.Local);
+        }
+    }
+}

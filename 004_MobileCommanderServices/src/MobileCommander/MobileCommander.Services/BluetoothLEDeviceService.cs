@@ -1,0 +1,9 @@
+namespace MobileCommander.Services
+{
+    public class BluetoothLEDeviceService
+    {
+        public BluetoothLEDeviceService()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace MobileCommander.Services
+{
+    public interface INotificationService
+    {
+        Task<bool> RequestPermissionAsync();
+
+        void ShowNotification(string title, string message);
+    }
+}

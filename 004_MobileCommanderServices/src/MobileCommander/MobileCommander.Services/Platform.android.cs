@@ -1,0 +1,9 @@
+namespace MobileCommander.Services
+{
+    public class PlatformClass1
+    {
+        public PlatformClass1()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MobileCommander.Services.Settings
+{
+    public interface ISettingsService
+    {
+        bool AreNotificationsEnabled { get; set; }
+    }
+}
