@@ -6,8 +6,6 @@ using Plugin.BLE.Abstractions.Extensions;
 namespace MobileCommander.Devices
 {
    public delegate Task DeviceDiscoveredEventHandler(object sender, Plugin.BLE.Abstractions.EventArgs.DeviceEventArgs args);
-
-   public delegate void OnNotifyUpdateEventHandler(object sender, byte[] bytes);
 }
 
 namespace MobileCommander.Devices.BB702A

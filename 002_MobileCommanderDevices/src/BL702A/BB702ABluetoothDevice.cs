@@ -21,6 +21,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       NotifyCharacteristicGuid = GuidExtension.UuidFromPartial(_notifyGuidPartial);
       WriteCharacteristicGuid = GuidExtension.UuidFromPartial(_writeGuidPartial);
       ExpectedDeviceName = _expectedDeviceName;
+      Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
       BluetoothMusicSynchronizationStatus = new BluetoothMusicSynchronizationStatus();
       CurrentlyPlayingFilename = "None";

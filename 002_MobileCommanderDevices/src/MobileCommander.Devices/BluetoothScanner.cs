@@ -11,7 +11,6 @@ namespace MobileCommander.Devices
 {
     public class BluetoothScanner
     {
-        public delegate void DeviceDiscoveredEventHandler(object? sender, DeviceEventArgs args);
         public event DeviceDiscoveredEventHandler? DeviceDiscovered;
 
         public event EventHandler? ScanTimeoutElapsed;
