@@ -1,7 +1,7 @@
 // Stand-in for MAUI's XAML source generator, not the real one. For each .xaml with x:Class (an AdditionalFile) it
 // emits the partial class with the root element's base type, a field for each x:Name typed by its element, and
-// InitializeComponent(). That method adds a Shell's <ShellContent> items and otherwise does nothing: inflating
-// the page content is MAUI's work on a phone.
+// InitializeComponent(). That method sets the page's Title and adds a Shell's <ShellContent> items, and does
+// nothing more: inflating the page content is MAUI's work on a phone.
 using System;
 using System.Linq;
 using System.Text;
@@ -42,6 +42,8 @@ namespace XamlGenerator
                 source.AppendLine($"        private {TypeOf(named.Name)} {named.Attribute(XName.Get("Name", XamlNamespace))!.Value};");
 
             source.AppendLine("        private void InitializeComponent()\n        {");
+            if ((string?)root.Attribute("Title") is string title)
+                source.AppendLine($"            Title = \"{title}\";");
             if (root.Name == XName.Get("Shell", MauiNamespace))
             {
                 foreach (XElement content in root.Descendants(XName.Get("ShellContent", MauiNamespace)))

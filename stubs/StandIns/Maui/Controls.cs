@@ -4,6 +4,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui
 {
@@ -38,6 +39,7 @@ namespace Microsoft.Maui.Controls
     public class BindableObject : INotifyPropertyChanged
     {
         private readonly Dictionary<BindableProperty, object?> _values = [];
+        private readonly Dictionary<BindableProperty, string> _bindings = [];
 
         public event PropertyChangedEventHandler? PropertyChanged;
 
@@ -45,7 +47,15 @@ namespace Microsoft.Maui.Controls
 
         public object? GetValue(BindableProperty property)
         {
+            if (_bindings.TryGetValue(property, out string? path) && BindingContext != null)
+                return BindingContext.GetType().GetProperty(path)?.GetValue(BindingContext);
             return _values.TryGetValue(property, out object? value) ? value : property.DefaultValue;
+        }
+
+        // Binds the property to a property of the BindingContext, by its name
+        public void SetBinding(BindableProperty property, string path)
+        {
+            _bindings[property] = path;
         }
 
         public void SetValue(BindableProperty property, object? value)
@@ -73,10 +83,30 @@ namespace Microsoft.Maui.Controls
         protected virtual void OnHandlerChanged() { }
     }
 
+    public interface IValueConverter
+    {
+        object? Convert(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture);
+        object? ConvertBack(object? value, Type targetType, object? parameter, System.Globalization.CultureInfo culture);
+    }
+
+    public class Behavior : BindableObject { }
+
+    public class BackButtonBehavior : Behavior
+    {
+        public static readonly BindableProperty CommandProperty =
+            BindableProperty.Create(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(BackButtonBehavior));
+
+        public ICommand? Command => (ICommand?)GetValue(CommandProperty);
+    }
+
     public class VisualElement : Element
     {
+        public static readonly BindableProperty IsEnabledProperty =
+            BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true);
+
         public double Opacity { get; set; } = 1;
-        public bool IsVisible { get; set; } = true;
+        public bool IsEnabled => (bool)GetValue(IsEnabledProperty)!;
+        public IList<Behavior> Behaviors { get; } = [];
 
         public Task<bool> FadeTo(double opacity, uint length = 250, object? easing = null)
         {
@@ -92,12 +122,53 @@ namespace Microsoft.Maui.Controls
         public View? Content { get; set; }
     }
 
-    public class Button : View { }
+    public class Label : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Label));
+
+        public string? Text => (string?)GetValue(TextProperty);
+    }
+
+    public class Button : View
+    {
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Button));
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(Button));
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(Button));
+
+        public string? Text
+        {
+            get => (string?)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public ICommand? Command => (ICommand?)GetValue(CommandProperty);
+        public Color? TextColor => (Color?)GetValue(TextColorProperty);
+    }
+
+    public class Slider : View
+    {
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Slider), 0d);
+
+        public double Value => (double)GetValue(ValueProperty)!;
+    }
+
     public class ImageButton : View { }
     public class Entry : View { }
-    public class Switch : View { }
-    public class Slider : View { }
+    public class Switch : View
+    {
+        public bool IsToggled { get; set; }
+    }
     public class CollectionView : View { }
+
+    public class ScrollView : View
+    {
+        public View? Content { get; set; }
+    }
+
+    public class VerticalStackLayout : View
+    {
+        public IList<View> Children { get; } = [];
+    }
 
     public abstract class ImageSource
     {
@@ -109,6 +180,11 @@ namespace Microsoft.Maui.Controls
         public string File { get; set; } = "";
 
         public override string ToString() => $"File: {File}";
+    }
+
+    public interface INavigation
+    {
+        Task PushAsync(Page page, bool animated);
     }
 
     public class Page : VisualElement

@@ -44,13 +44,21 @@ namespace Microsoft.Maui.Controls
         public string QueryId { get; } = queryId;
     }
 
-    public class Shell : Page
+    public class Shell : Page, INavigation
     {
         private readonly List<Page> _stack = [];
 
         public static Shell? Current => Application.Current?.MainPage as Shell;
 
         public IList<ShellContent> Items { get; } = [];
+
+        public static void SetBackButtonBehavior(BindableObject page, BackButtonBehavior behavior)
+        {
+            page.SetValue(BackButtonBehaviorProperty, behavior);
+        }
+
+        public static readonly BindableProperty BackButtonBehaviorProperty =
+            BindableProperty.Create("BackButtonBehavior", typeof(BackButtonBehavior), typeof(Shell));
 
         public Page CurrentPage
         {
@@ -63,6 +71,17 @@ namespace Microsoft.Maui.Controls
         }
 
         public IReadOnlyList<Page> NavigationStack => _stack;
+
+        public INavigation Navigation => this;
+
+        Task INavigation.PushAsync(Page page, bool animated)
+        {
+            Page leaving = CurrentPage;
+            _stack.Add(page);
+            leaving.SendDisappearing();
+            page.SendAppearing();
+            return Task.CompletedTask;
+        }
 
         public Task GoToAsync(ShellNavigationState state, bool animate = true)
         {

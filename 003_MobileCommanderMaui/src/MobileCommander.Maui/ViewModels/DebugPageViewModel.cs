@@ -4,10 +4,8 @@ using MobileCommander.Devices;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.Internals;
 using Plugin.BLE.Abstractions.EventArgs;
-using MobileCommander.Services.Logging;
 using MobileCommander.Services.Navigation;
 using Microsoft.Maui.Platform;
-using MobileCommander.Maui.ViewModels.ProductPage;
 
 
 namespace MobileCommander.Maui.ViewModels

@@ -1,8 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using MobileCommander.Maui.Resources.Strings;
-using MobileCommander.Services.Devices;
 using MobileCommander.Services.Navigation;
 using MobileCommander.Services.Settings;
 using Plugin.LocalNotification;

@@ -1,7 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using MobileCommander.Maui.Resources.Localization;
-using MobileCommander.Services.Bluetooth;
 using MobileCommander.Services.Navigation;
 
 namespace MobileCommander.Maui.ViewModels;

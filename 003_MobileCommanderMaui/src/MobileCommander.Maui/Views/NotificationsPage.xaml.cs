@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using MobileCommander.Maui.Services.Icons;
 using MobileCommander.Maui.ViewModels;
 using MobileCommander.Services.Navigation;
 using MobileCommander.Services.Settings;

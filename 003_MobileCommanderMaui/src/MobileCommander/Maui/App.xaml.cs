@@ -13,6 +13,16 @@ public partial class App : Application
 	{
 	}
 
+	protected override void OnStart()
+	{
+		OnAppStarted();
+	}
+
+	protected override void OnResume()
+	{
+		OnAppResumed();
+	}
+
 	public App()
 	{
 		Manager.Current.UseNativeScreenResolution = true;

@@ -1,7 +1,7 @@
 namespace MobileCommander.Maui;
 
 using Controls;
-using Services.Navigation;
+using MobileCommander.Services.Navigation;
 using ViewModels;
 
 public partial class AccountLoginPage : ContentPage

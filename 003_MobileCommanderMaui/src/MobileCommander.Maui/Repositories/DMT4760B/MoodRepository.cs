@@ -22,7 +22,7 @@ public class MoodRepository
 
     private SQLiteAsyncConnection? db;
 
-    public ObservableCollection<User>? moodList;
+    public ObservableCollection<Mood>? moodList;
 
     public string? StatusMessage { get; set; }
 
@@ -37,7 +37,7 @@ public class MoodRepository
     /// </remarks>
     public async Task AddAllMoodsAsync()
     {
-        var allMoods = await db!.Table<User>().ToListAsync();
+        var allMoods = await db!.Table<Mood>().ToListAsync();
 
         foreach (var mood in allMoods)
         {

@@ -22,7 +22,7 @@ public class SymptomRepository
 
     private SQLiteAsyncConnection? db;
 
-    public ObservableCollection<User>? symptomList;
+    public ObservableCollection<Symptom>? symptomList;
 
     public string? StatusMessage { get; set; }
 
@@ -37,7 +37,7 @@ public class SymptomRepository
     /// </remarks>
     public async Task AddAllSymptomsAsync()
     {
-        var allSymptoms = await db!.Table<User>().ToListAsync();
+        var allSymptoms = await db!.Table<Symptom>().ToListAsync();
 
         foreach (var mood in allSymptoms)
         {

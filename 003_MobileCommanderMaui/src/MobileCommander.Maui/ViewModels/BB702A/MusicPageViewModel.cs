@@ -6,6 +6,8 @@ using MobileCommander.Maui.Helpers;
 using MobileCommander.Maui.Models;
 using MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands;
 using MobileCommander.Maui.Services;
+using MobileCommander.Services.Dialog;
+using MobileCommander.Services.Navigation;
 using SQLite;
 using System.Diagnostics.CodeAnalysis;
 
@@ -52,6 +54,9 @@ namespace MobileCommander.Maui.ViewModels.BB702A
         #endregion
 
         #region Constructors
+        public MusicPageViewModel(INavigationService navigationService, IDialogService dialogService, MobileCommanderDatabase database)
+            : base(navigationService, dialogService, database) {
+        }
         #endregion
 
         #region Methods
@@ -96,7 +101,7 @@ namespace MobileCommander.Maui.ViewModels.BB702A
                 await ShowErrorAlertAsync("Please connect to device first");
                 return;
             }
-            await ((BB702ABluetoothDevice)this.Device).ConfigureAudioPlaybackControl(AudioPlaybackControl.PreviousTrack);
+            await ((BB702ABluetoothDevice)this.Device).ConfigureAudioPlaybackControl(AudioPlaybackControl.PreviousSong);
         }
 
         [RelayCommand]
@@ -142,13 +147,13 @@ namespace MobileCommander.Maui.ViewModels.BB702A
                     ErrorMessage.WriteDebugMessage(ex, "QueryBluetoothMusicSynchronizationStatus", "Play()");
                 }
 
-                if (device.BluetoothMusicSynchronizationStatus.AudioInputMode == AudioInputMode.Empty) {
-                    await device.ConfigureAudioInputMode(AudioInputMode.Music);
+                if (device.BluetoothMusicSynchronizationStatus.AudioInputMode == AudioInputMode.Idle) {
+                    await device.ConfigureAudioInputMode(AudioInputMode.Local);
                 }
-                if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Play) {
-                    await device.ConfigureAudioPlaybackControl(AudioPlaybackControl.Play);
-                } else if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Play) {
-                    await device.ConfigureAudioPlaybackControl(AudioPlaybackControl.Pause);
+                if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Playing) {
+                    await device.ConfigureAudioPlaybackControl(AudioPlaybackControl.StartPlaying);
+                } else if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing) {
+                    await device.ConfigureAudioPlaybackControl(AudioPlaybackControl.TemporaryPlayback);
                 }
 
                 await Task.Delay(500);
@@ -171,9 +176,9 @@ namespace MobileCommander.Maui.ViewModels.BB702A
         }
 
         public void SetPlayPauseControlGlyph(BB702ABluetoothDevice device) {
-            if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Play) {
+            if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing) {
                 this.PlayPauseControlGlyph = "\U0000e90f";
-            } else if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Play) {
+            } else if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Playing) {
                 this.PlayPauseControlGlyph = "\U0000e910";
             }
         }
@@ -185,7 +190,7 @@ namespace MobileCommander.Maui.ViewModels.BB702A
                 await ShowErrorAlertAsync("Please connect to device first");
                 return;
             }
-            await ((BB702ABluetoothDevice)this.Device).ConfigureAudioPlaybackControl(AudioPlaybackControl.NextTrack);
+            await ((BB702ABluetoothDevice)this.Device).ConfigureAudioPlaybackControl(AudioPlaybackControl.NextSong);
         }
 
         [RelayCommand]

@@ -8,6 +8,7 @@ using Microsoft.Maui.Graphics;
 using MobileCommander.Devices;
 using MobileCommander.Maui.Database;
 using MobileCommander.Maui.Models.BB702A;
+using ProductPageViewModelCommands = MobileCommander.Maui.Models.BB702A.ProductPageViewModelCommands;
 using MobileCommander.Services.Dialog;
 using MobileCommander.Services.Navigation;
 

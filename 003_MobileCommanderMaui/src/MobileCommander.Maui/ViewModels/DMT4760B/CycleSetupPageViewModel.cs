@@ -112,7 +112,7 @@ namespace MobileCommander.Maui.ViewModels.DMT4760B
             {
                 MainImage = "joytech_thermometer";
             }
-            else if (UserProductModel.ProductTypeId == ProductTypeId.X1)
+            else if (UserProductModel.ProductTypeId == ProductTypeId.BB702A)
             {
                 MainImage = "bb702a.png";
             }

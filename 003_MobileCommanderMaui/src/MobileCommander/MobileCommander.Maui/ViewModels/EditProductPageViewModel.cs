@@ -118,7 +118,7 @@ public partial class EditProductPageViewModel : ObservableObject
         {
             MainImage = "joytech_thermometer";
         }
-        else if (UserProductModel.ProductTypeId == ProductTypeId.SafetyCrib)
+        else if (UserProductModel.ProductTypeId == ProductTypeId.BB702A)
         {
             MainImage = "bb702a.png";
         }

@@ -90,7 +90,7 @@ public partial class MainPageViewModel : ObservableObject
         {
             _bluetoothCollector.ChangeSelectedProductModel(userProductModel);
 
-            if (userProductModel.ProductTypeId == ProductTypeId.SafetyCrib)
+            if (userProductModel.ProductTypeId == ProductTypeId.BB702A)
             {
                 await _navigationService.NavigateToAsync("//Main/BB702A/ProductPage", new Dictionary<string, object> { { "BluetoothCollector", _bluetoothCollector } });
             }

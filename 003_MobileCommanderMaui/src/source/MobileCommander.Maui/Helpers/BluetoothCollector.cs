@@ -1,7 +1,6 @@
 using MobileCommander.Devices;
 using MobileCommander.Devices.BB702A;
 using MobileCommander.Devices.Interfaces;
-using MobileCommander.Maui.Constants;
 using MobileCommander.Maui.Models;
 using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Exceptions;

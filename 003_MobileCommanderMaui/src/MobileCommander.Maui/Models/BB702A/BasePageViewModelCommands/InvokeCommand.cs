@@ -39,7 +39,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
         }
       }
 
-      if (device.BLESynchronizationStatus.MainSwitchStatus == MainSwitchStatus.PowerOn) {
+      if (device.BLESynchronizationStatus.MainSwitchStatus == MainSwitchStatus.On) {
         ModifyGUIsPowerToOn(model);
       } else {
         try {
@@ -47,7 +47,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
         } catch (Exception ex) {
           ErrorMessage.WriteDebugMessage(ex, "QueryBLESynchronizationStatus", "ModifyGUIsPowerStatus(model)");
         }
-        if (device.BLESynchronizationStatus.MainSwitchStatus != MainSwitchStatus.PowerOn) {
+        if (device.BLESynchronizationStatus.MainSwitchStatus != MainSwitchStatus.On) {
           ModifyGUIsPowerToOff(model);
         } else {
           ModifyGUIsPowerToOn(model);
@@ -77,7 +77,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
         }
       }
 
-      if (device.BluetoothMusicSynchronizationStatus.ClassicBluetoothStatus == ClassicBluetoothStatus.ConnectedDisabledMusic && device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing)
+      if (device.BluetoothMusicSynchronizationStatus.ClassicBluetoothStatus == ClassicBluetoothStatus.Connected && device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing)
       {
         var audioInputMode = device.BluetoothMusicSynchronizationStatus.AudioInputMode;
         await device.ConfigureAudioInputMode(audioInputMode);

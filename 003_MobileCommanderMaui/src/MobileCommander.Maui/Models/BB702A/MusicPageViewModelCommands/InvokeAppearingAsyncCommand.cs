@@ -29,7 +29,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
 
           await musicPageViewModel.QueryAllBLESynchronizationStatus();
 
-          if (device.BLESynchronizationStatus.MainSwitchStatus == MainSwitchStatus.PowerOn) {
+          if (device.BLESynchronizationStatus.MainSwitchStatus == MainSwitchStatus.On) {
             
             ModifyGUIsPowerToOn(musicPageViewModel);
 
@@ -39,13 +39,13 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
 
             if (device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing){
               switch (device.BluetoothMusicSynchronizationStatus.AudioInputMode) {
-                case AudioInputMode.USBAudio:
+                case AudioInputMode.USB:
                   await usbMode.ExecuteAsync(musicPageViewModel);
                   break;
-                case AudioInputMode.Mobile:
+                case AudioInputMode.MobilePhone:
                   await mobileMode.ExecuteAsync(musicPageViewModel);
                   break;
-                case AudioInputMode.localPlayback:
+                case AudioInputMode.Local:
                   await localMode.ExecuteAsync(musicPageViewModel);
                   break;
                 default:

@@ -18,7 +18,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
       }
 
       if (device.IsConnected){
-        await device.ConfigureAudioInputMode(AudioInputMode.localPlayback);
+        await device.ConfigureAudioInputMode(AudioInputMode.Local);
         model.USBModeButtonColor = "#5d5c5b";
         model.MobilePhoneModeButtonColor = "#5d5c5b";
         model.LocalModeButtonColor = "#1D8ADE";

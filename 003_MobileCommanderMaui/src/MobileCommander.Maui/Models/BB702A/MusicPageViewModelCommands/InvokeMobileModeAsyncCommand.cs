@@ -17,7 +17,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
           } catch (Exception ex) {
             ErrorMessage.WriteDebugMessage(ex, "QueryBluetoothMusicSynchronizationStatus", "SetToMobileMode(model)");
           }
-          await device.ConfigureAudioInputMode(MobileCommander.Devices.BB702A.AudioInputMode.Mobile);
+          await device.ConfigureAudioInputMode(MobileCommander.Devices.BB702A.AudioInputMode.MobilePhone);
           model.USBModeButtonColor = "#5d5c5b";
           model.MobilePhoneModeButtonColor = "#1D8ADE";
           model.LocalModeButtonColor = "#5d5c5b";

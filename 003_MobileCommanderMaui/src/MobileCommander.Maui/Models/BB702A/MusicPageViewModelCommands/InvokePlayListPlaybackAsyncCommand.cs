@@ -22,7 +22,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
       }
       await SetDisplayToListLoopMode(model);
       await model.QueryAllBLESynchronizationStatus();
-      await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.ListRepeat);
+      await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.ListLoop);
     }
 
     public override async Task ExecuteAsync(MusicPageViewModel musicPageViewModel)

@@ -22,34 +22,34 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
 
       await model.QueryAllBLESynchronizationStatus();
 
-      if (model.AudioPlaybackMode == AudioPlaybackMode.ListRepeat){
-        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.SingleRepeat);
-        model.AudioPlaybackMode = AudioPlaybackMode.SingleRepeat;
+      if (model.AudioPlaybackMode == AudioPlaybackMode.ListLoop){
+        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.SingleLoop);
+        model.AudioPlaybackMode = AudioPlaybackMode.SingleLoop;
         await SetDisplayToSingleLoopMode(model);
-      } else if (model.AudioPlaybackMode == AudioPlaybackMode.SingleRepeat){
-        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.RandomPlayback);
-        model.AudioPlaybackMode = AudioPlaybackMode.RandomPlayback;
+      } else if (model.AudioPlaybackMode == AudioPlaybackMode.SingleLoop){
+        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.RandomPlay);
+        model.AudioPlaybackMode = AudioPlaybackMode.RandomPlay;
         await SetDisplayToRandomPlayMode(model);
       } else {
-        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.ListRepeat);
-        model.AudioPlaybackMode = AudioPlaybackMode.ListRepeat;
+        await device.ConfigureAudioPlaybackMode(AudioPlaybackMode.ListLoop);
+        model.AudioPlaybackMode = AudioPlaybackMode.ListLoop;
         await SetDisplayToListLoopMode(model);
       }
     }
 
     static bool GetIsInRandomRepeatMode(BB702ABluetoothDevice device)
     {
-      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.RandomPlayback;
+      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.RandomPlay;
     }
 
     static bool GetIsInSingleRepeatMode(BB702ABluetoothDevice device)
     {
-      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.SingleRepeat;
+      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.SingleLoop;
     }
 
     static bool GetIsInListRepeatMode(BB702ABluetoothDevice device)
     {
-      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.ListRepeat;
+      return device.BluetoothMusicSynchronizationStatus.PlaybackMode == AudioPlaybackMode.ListLoop;
     }
 
     public override async Task ExecuteAsync(MusicPageViewModel musicPageViewModel)

@@ -18,7 +18,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
       }
       if (device.IsConnected){
         await model.QueryAllBLESynchronizationStatus();
-        await device.ConfigureAudioInputMode(AudioInputMode.USBAudio);
+        await device.ConfigureAudioInputMode(AudioInputMode.USB);
         model.USBModeButtonColor = "#1D8ADE";
         model.MobilePhoneModeButtonColor = "#5d5c5b";
         model.LocalModeButtonColor = "#5d5c5b";

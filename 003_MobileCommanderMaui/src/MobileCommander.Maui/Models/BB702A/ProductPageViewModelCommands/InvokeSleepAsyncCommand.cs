@@ -12,7 +12,7 @@ public class InvokeSleepAsyncCommand : InvokeAsyncCommand
 
     private static bool GetIsSleepModeAvailable(ProductPageViewModel model)
     {
-        return model.OperatingMode != Devices.BB702A.OperatingMode.Snore;
+        return model.OperatingMode != Devices.BB702A.OperatingMode.Sleep;
     }
 
     private static async Task SetToSleepMode(ProductPageViewModel model)
@@ -49,7 +49,7 @@ public class InvokeSleepAsyncCommand : InvokeAsyncCommand
         await InvokeCommand.SetSwingTimerTo(model, 15);
         model.SetIsSwinging(true);
 
-        await device.ConfigureRockingChairOperatingMode(Devices.BB702A.OperatingMode.Snore);
+        await device.ConfigureRockingChairOperatingMode(Devices.BB702A.OperatingMode.Sleep);
         await device.PlayKeySound();
     }
 }

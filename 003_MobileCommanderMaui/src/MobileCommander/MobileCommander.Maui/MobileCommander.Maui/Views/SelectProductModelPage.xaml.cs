@@ -1,5 +1,4 @@
 using MobileCommander.Maui.Database;
-using MobileCommander.Maui.Features.Navigation;
 using MobileCommander.Maui.ViewModels;
 using MobileCommander.Services.Dialog;
 using MobileCommander.Services.Navigation;

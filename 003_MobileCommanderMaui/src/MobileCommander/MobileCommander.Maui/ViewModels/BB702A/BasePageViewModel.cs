@@ -7,14 +7,15 @@ using MobileCommander.Maui.Database;
 using MobileCommander.Maui.Helpers;
 using MobileCommander.Maui.Models;
 using MobileCommander.Maui.Models.BB702A;
+using BasePageViewModelCommands = MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands;
 using MobileCommander.Services.Dialog;
 using MobileCommander.Services.Navigation;
 
 namespace MobileCommander.Maui.ViewModels.BB702A;
 
-public abstract class BasePageViewModel : ObservableObject
+public abstract partial class BasePageViewModel : ObservableObject
 {
-    [ObservableProperty] private OperatingMode _operatingMode = OperatingMode.Manual;
+    [ObservableProperty] private OperatingMode _operatingMode = OperatingMode.Normal;
 
     protected BasePageViewModel(INavigationService navigationService, IDialogService dialogService, MobileCommanderDatabase database)
     {
@@ -41,7 +42,7 @@ public abstract class BasePageViewModel : ObservableObject
          }
      }
 
-    public AudioPlaybackMode AudioPlaybackMode { get; set; } = AudioPlaybackMode.Sync;
+    public AudioPlaybackMode AudioPlaybackMode { get; set; } = AudioPlaybackMode.RandomPlay;
 
     public bool IsPlayingMusic => _isPlayingMusic;
 
@@ -220,7 +221,7 @@ public abstract class BasePageViewModel : ObservableObject
 
         SetIsSwinging((uint)device.BLESynchronizationStatus.SwingGearStatus != 0);
         SetIsOn((uint)device.BLESynchronizationStatus.MainSwitchStatus != 0);
-        SetIsPlayingMusic(device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Paused);
+        SetIsPlayingMusic(device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Stopped);
         SetOperatingMode(device.BLESynchronizationStatus.OperatingMode);
     }
 

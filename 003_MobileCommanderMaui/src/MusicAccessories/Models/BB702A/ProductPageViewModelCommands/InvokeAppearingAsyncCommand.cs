@@ -1,5 +1,4 @@
 using MobileCommander.Devices.BB702A;
-using MobileCommander.Maui.AppConstants.ApplicationResourceManagers.ResourceStrings;
 using MobileCommander.Maui.ViewModels.BB702A;
 using static MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands.InvokeCommand;
 
@@ -20,7 +19,7 @@ public class InvokeAppearingAsyncCommand : InvokeAsyncCommand
             return;
         }
 
-        if (device.BLESynchronizationStatus.OperatingMode == OperatingMode.NormalMode)
+        if (device.BLESynchronizationStatus.OperatingMode == OperatingMode.Normal)
         {
             InvokeCommand.SetToNormalAppearance(model);
         }

@@ -1,5 +1,4 @@
 using MobileCommander.Devices.BB702A;
-using MobileCommander.Maui.AppConstants.ApplicationResourceManagers.ResourceStrings;
 using MobileCommander.Maui.ViewModels.BB702A;
 using static MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands.InvokeCommand;
 
@@ -88,7 +87,7 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
 
     protected static void SetToSleepAppearance(ProductPageViewModel model)
     {
-        model.SetOperatingMode(OperatingMode.SleepMode);
+        model.SetOperatingMode(OperatingMode.Sleep);
 
         model.SleepModeTextColor = Colors.Black;
         model.NormalModeTextColor = Colors.White;
@@ -98,7 +97,7 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
 
     public static void SetToNormalAppearance(ProductPageViewModel model)
     {
-        model.SetOperatingMode(OperatingMode.NormalMode);
+        model.SetOperatingMode(OperatingMode.Normal);
 
         model.SleepModeTextColor = Colors.White;
         model.NormalModeTextColor = Colors.Black;
@@ -159,23 +158,23 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
 
         switch (device.BLESynchronizationStatus.SwingGearStatus)
         {
-            case SwingGearStatus.SwingSpeed1:
+            case SwingGearStatus.FirstGear:
                 ModifyGUIsSetSwingSpeed(model, 1);
                 model.SetIsSwinging(true);
                 break;
-            case SwingGearStatus.SwingSpeed2:
+            case SwingGearStatus.SecondGear:
                 ModifyGUIsSetSwingSpeed(model, 2);
                 model.SetIsSwinging(true);
                 break;
-            case SwingGearStatus.SwingSpeed3:
+            case SwingGearStatus.ThirdGear:
                 ModifyGUIsSetSwingSpeed(model, 3);
                 model.SetIsSwinging(true);
                 break;
-            case SwingGearStatus.SwingSpeed4:
+            case SwingGearStatus.FourthGear:
                 ModifyGUIsSetSwingSpeed(model, 4);
                 model.SetIsSwinging(true);
                 break;
-            case SwingGearStatus.SwingSpeed5:
+            case SwingGearStatus.FifthGear:
                 ModifyGUIsSetSwingSpeed(model, 5);
                 model.SetIsSwinging(true);
                 break;
@@ -196,9 +195,9 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
         }
 
         //If Audio Input Mode = Bluetooth (2), then set to Portable Audio (0)
-        if (device.BluetoothMusicSynchronizationStatus.AudioInputMode == AudioInputMode.BluetoothInput)
+        if (device.BluetoothMusicSynchronizationStatus.AudioInputMode == AudioInputMode.MobilePhone)
         {
-            await device.ConfigureAudioInputMode(AudioInputMode.PortableAudioInput);
+            await device.ConfigureAudioInputMode(AudioInputMode.Local);
         }
     }
 
@@ -227,12 +226,12 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
 
         switch (device.BLESynchronizationStatus.OperatingMode)
         {
-            case OperatingMode.NormalMode:
+            case OperatingMode.Normal:
             {
                 SetToNormalAppearance(model);
                 break;
             }
-            case OperatingMode.SleepMode:
+            case OperatingMode.Sleep:
             {
                 SetToSleepAppearance(model);
                 break;

@@ -1,5 +1,4 @@
 using MobileCommander.Devices.BB702A;
-using MobileCommander.Maui.AppConstants.ApplicationResourceManagers.ResourceStrings;
 using MobileCommander.Maui.ViewModels.BB702A;
 using static MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands.InvokeCommand;
 

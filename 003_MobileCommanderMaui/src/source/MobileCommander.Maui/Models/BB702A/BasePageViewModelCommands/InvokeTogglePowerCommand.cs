@@ -1,7 +1,6 @@
 using MobileCommander.Devices.BB702A;
 using MobileCommander.Maui.ViewModels.BB702A;
 using MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands;
-using MobileCommander.Maui.Extensions;
 
 namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands;
 
@@ -38,7 +37,7 @@ public class InvokeTogglePowerCommand : InvokeAsyncCommand
 
             await device.ConfigureMainSwitch(MainSwitchStatus.On);
 
-            await device.ConfigureRockingChairOperatingMode(OperatingMode.Local);
+            await device.ConfigureRockingChairOperatingMode(OperatingMode.Normal);
 
             if (model is MusicPageViewModel vm)
             {
@@ -50,7 +49,7 @@ public class InvokeTogglePowerCommand : InvokeAsyncCommand
         {
             InvokeCommand.ModifyGUIsPowerToOff(model);
             await device.ConfigureMainSwitch(MainSwitchStatus.Off);
-            await device.ConfigureRockingChairOperatingMode(OperatingMode.Local);
+            await device.ConfigureRockingChairOperatingMode(OperatingMode.Normal);
         }
     }
 }

@@ -7,7 +7,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
 namespace MobileCommander.Maui.ViewModels.BB702A;
-public partial class ProductPageViewModel : ObservableObject
+public partial class ProductPageViewModel : BasePageViewModel
 {
     IProduct? _tgtProduct;
 }

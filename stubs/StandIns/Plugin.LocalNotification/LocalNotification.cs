@@ -1,0 +1,39 @@
+// Stand-in for Plugin.LocalNotification, a plain one: the phone's notification permission is a flag that a
+// request grants, and that a test may set.
+using Microsoft.Maui.Hosting;
+
+namespace Plugin.LocalNotification
+{
+    public interface INotificationService
+    {
+        Task<bool> AreNotificationsEnabled();
+        Task<bool> RequestNotificationPermission();
+    }
+
+    public static class LocalNotificationCenter
+    {
+        public static PhoneNotifications Current { get; } = new();
+
+        public static MauiAppBuilder UseLocalNotification(this MauiAppBuilder builder) => builder;
+    }
+
+    public class PhoneNotifications : INotificationService
+    {
+        public bool Enabled { get; set; }
+        public int PermissionRequests { get; private set; }
+
+        public Task<bool> AreNotificationsEnabled() => Task.FromResult(Enabled);
+
+        public Task<bool> RequestNotificationPermission()
+        {
+            PermissionRequests++;
+            Enabled = true;
+            return Task.FromResult(true);
+        }
+    }
+}
+
+namespace Plugin.LocalNotification.AndroidOption
+{
+    public enum AndroidPriority { Default, Low, High }
+}

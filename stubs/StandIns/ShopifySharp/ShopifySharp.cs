@@ -1,0 +1,9 @@
+// Stand-in for ShopifySharp: the product contract that the swing remote's view model names.
+namespace ShopifySharp
+{
+    public interface IProduct
+    {
+        long? Id { get; }
+        string Title { get; }
+    }
+}

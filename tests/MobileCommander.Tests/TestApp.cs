@@ -1,0 +1,73 @@
+using System.Reflection;
+using CommunityToolkit.Maui.Alerts;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using MobileCommander.Maui;
+using MobileCommander.Maui.Database;
+using MobileCommander.Maui.Helpers;
+using MobileCommander.Maui.Services;
+using MobileCommander.Services.Navigation;
+using Plugin.BLE;
+using Plugin.LocalNotification;
+
+namespace MobileCommander.Tests;
+
+// Starts the app as example/Host does, on a fresh app-data folder, database, radio and phone
+public class TestApp
+{
+    public IWindow Window { get; }
+    public IServiceProvider Services { get; }
+    public SimulatedRadio Radio => CrossBluetoothLE.Current;
+    public Shell Shell => Shell.Current!;
+    public Page Page => Shell.CurrentPage;
+    public MobileCommanderDatabase Database => Services.GetRequiredService<MobileCommanderDatabase>();
+    public INavigationService Navigation => Services.GetRequiredService<INavigationService>();
+
+    private TestApp(IServiceProvider services, IWindow window)
+    {
+        Services = services;
+        Window = window;
+    }
+
+    // The phone's state before the app starts: products saved earlier, a radio with its swing and thermometer
+    public static void Fresh()
+    {
+        AppData.Fresh();
+        CrossBluetoothLE.Current.Reset();
+        typeof(BluetoothCollector).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
+        MobileCommanderDatabaseService._instance = new MobileCommanderDatabase();
+        Page.Alerts.Clear();
+        Launcher.Opened.Clear();
+        Toast.Shown.Clear();
+        Permissions.Granted = true;
+        LocalNotificationCenter.Current.Enabled = false;
+    }
+
+    public static TestApp Start(bool fresh = true)
+    {
+        if (fresh)
+            Fresh();
+        var mauiApp = MauiProgram.CreateMauiApp();
+        IWindow window = mauiApp.Services.GetRequiredService<IApplication>().CreateWindow(null);
+        window.Created();
+        return new TestApp(mauiApp.Services, window);
+    }
+
+    public T ViewModel<T>() => Assert.IsType<T>(Page.BindingContext);
+
+    public async Task<T> GoTo<T>(string route, IDictionary<string, object>? parameters = null)
+    {
+        await Navigation.NavigateToAsync(route, parameters!);
+        return (T)Page.BindingContext!;
+    }
+
+    // Waits for what a fire-and-forget handler (an event, a scan) leaves behind
+    public static async Task Until(Func<bool> condition, int milliseconds = 5000)
+    {
+        for (int waited = 0; !condition() && waited < milliseconds; waited += 20)
+            await Task.Delay(20);
+        Assert.True(condition());
+    }
+}
