@@ -6,11 +6,16 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using MobileCommander.Maui;
 using MobileCommander.Maui.Database;
+using MobileCommander.Maui.Enums;
+using MobileCommander.Maui.Models;
+using MobileCommander.Maui.ViewModels;
 using MobileCommander.Maui.Helpers;
 using MobileCommander.Maui.Services;
 using MobileCommander.Services.Navigation;
 using Plugin.BLE;
 using Plugin.LocalNotification;
+
+using SwingRemote = MobileCommander.Maui.ViewModels.BB702A.ProductPageViewModel;
 
 namespace MobileCommander.Tests;
 
@@ -61,6 +66,31 @@ public class TestApp
     {
         await Navigation.NavigateToAsync(route, parameters!);
         return (T)Page.BindingContext!;
+    }
+
+    // A product saved before the app starts, as one added earlier
+    public static async Task<UserProductModel> SavedProduct(string name, ProductTypeId type = ProductTypeId.BB702A)
+    {
+        var product = new UserProductModel { Name = name, ProductTypeId = type };
+        await MobileCommanderDatabaseService._instance.SaveAsync(product);
+        return product;
+    }
+
+    // My Products -> select the product: its page, appeared
+    public async Task<SwingRemote> OpenSwingRemote(string name)
+    {
+        var main = ViewModel<MainPageViewModel>();
+        await main.UserProductModelSelectedCommand.ExecuteAsync(main.UserProductModels.Single(p => p.Name == name));
+        var remote = ViewModel<SwingRemote>();
+        await remote.AppearingCommand.ExecuteAsync(null);
+        return remote;
+    }
+
+    // The remote's Connect button, pressed with the swing in range: it scans, finds and connects
+    public static async Task Connect(SwingRemote remote)
+    {
+        await remote.ScanCommand.ExecuteAsync(null);
+        await Until(() => remote.ConnectButtonText == "Connected");
     }
 
     // Waits for what a fire-and-forget handler (an event, a scan) leaves behind

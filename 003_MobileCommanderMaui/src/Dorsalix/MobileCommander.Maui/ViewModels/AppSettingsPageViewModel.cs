@@ -53,7 +53,7 @@ public partial class AppSettingsPageViewModel : ObservableObject
     public ICommand ToggleNotificationsCommand { get; }
     public async Task ToggleNotifications(Switch @switch)
     {
-        if (@switch.IsEnabled)
+        if (@switch.IsToggled)
         {
             bool areNotificationsEnabled = await LocalNotificationCenter.Current.AreNotificationsEnabled();
             if (!areNotificationsEnabled)

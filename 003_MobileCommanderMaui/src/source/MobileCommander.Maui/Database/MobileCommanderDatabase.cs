@@ -22,6 +22,7 @@ public class MobileCommanderDatabase
     {
         if (_databaseAsync is not null)
         {
+            await _databaseAsync.CreateTableAsync<T>();
             return;
         }
 
