@@ -39,7 +39,16 @@ public partial class SelectProductModelPageViewModel : ObservableObject
         }
     };
 
-    List<ProductModel> _thermometers = new();
+    List<ProductModel> _thermometers = new()
+    {
+        new ProductModel()
+        {
+             Name = "DMT-4760B",
+             Description = "This is a fertility thermometer",
+             ImageSource = "joytech_thermometer",
+             ProductTypeId = ProductTypeId.Thermometer
+        }
+    };
 
     private MobileCommanderDatabase _database;
 
@@ -80,6 +89,14 @@ public partial class SelectProductModelPageViewModel : ObservableObject
                     ProductModels.Add(swing);
             }
         }
+        else if (SelectedProductCategory == "Thermometers")
+        {
+            foreach (var thermometer in _thermometers)
+            {
+                if (!ProductModels.Contains(thermometer))
+                    ProductModels.Add(thermometer);
+            }
+        }
     }
 
     [RelayCommand]
@@ -99,7 +116,10 @@ public partial class SelectProductModelPageViewModel : ObservableObject
             { nameof(UserProductModel), userProductModel }
         };
 
-        await _navigationService.NavigateToAsync("//Main/SelectProduct/SelectProductModel/EditProduct", param);
+        if (userProductModel.ProductTypeId == ProductTypeId.Thermometer)
+            await _navigationService.NavigateToAsync("//Main/DMT4760B/CycleSetupPage", param);
+        else
+            await _navigationService.NavigateToAsync("//Main/SelectProduct/SelectProductModel/EditProduct", param);
 
         SelectedProductModel = null;
     }

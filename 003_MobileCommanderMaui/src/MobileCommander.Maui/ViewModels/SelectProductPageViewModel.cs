@@ -31,6 +31,13 @@ public partial class SelectProductPageViewModel : ObservableObject
                 Category = "Swings",
                 Description = "This is a baby swing",
                 ImageSource = "bb702a.png"
+            },
+            new Product()
+            {
+                Name = "Thermometers",
+                Category = "Thermometers",
+                Description = "This is a fertility thermometer",
+                ImageSource = "joytech_thermometer"
             }
         };
     }
