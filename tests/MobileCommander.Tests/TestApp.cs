@@ -86,6 +86,18 @@ public class TestApp
         return remote;
     }
 
+    // A new app with one swing saved, its remote open, and connected if asked
+    public static async Task<(TestApp App, SwingRemote Remote)> StartOnSwingRemote(bool connected)
+    {
+        Fresh();
+        await SavedProduct("Nursery swing");
+        var app = Start(fresh: false);
+        var remote = await app.OpenSwingRemote("Nursery swing");
+        if (connected)
+            await Connect(remote);
+        return (app, remote);
+    }
+
     // The remote's Connect button, pressed with the swing in range: it scans, finds and connects
     public static async Task Connect(SwingRemote remote)
     {

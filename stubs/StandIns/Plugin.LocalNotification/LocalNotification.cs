@@ -4,12 +4,6 @@ using Microsoft.Maui.Hosting;
 
 namespace Plugin.LocalNotification
 {
-    public interface INotificationService
-    {
-        Task<bool> AreNotificationsEnabled();
-        Task<bool> RequestNotificationPermission();
-    }
-
     public static class LocalNotificationCenter
     {
         public static PhoneNotifications Current { get; } = new();
@@ -17,7 +11,7 @@ namespace Plugin.LocalNotification
         public static MauiAppBuilder UseLocalNotification(this MauiAppBuilder builder) => builder;
     }
 
-    public class PhoneNotifications : INotificationService
+    public class PhoneNotifications
     {
         public bool Enabled { get; set; }
         public int PermissionRequests { get; private set; }

@@ -1,9 +1,5 @@
 // Stand-in for ShopifySharp: the product contract that the swing remote's view model names.
 namespace ShopifySharp
 {
-    public interface IProduct
-    {
-        long? Id { get; }
-        string Title { get; }
-    }
+    public interface IProduct { }
 }

@@ -9,10 +9,7 @@ public class LifecycleTests
     [Fact]
     public async Task Closing_the_window_disconnects_every_device()
     {
-        TestApp.Fresh();
-        await TestApp.SavedProduct("Nursery swing");
-        var app = TestApp.Start(fresh: false);
-        await TestApp.Connect(await app.OpenSwingRemote("Nursery swing"));
+        var (app, _) = await TestApp.StartOnSwingRemote(connected: true);
         Assert.Equal(DeviceState.Connected, app.Radio.Swing.State);
 
         app.Window.Destroying();

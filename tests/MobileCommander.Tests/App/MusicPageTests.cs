@@ -11,11 +11,7 @@ public class MusicPageTests
     private static async Task<(TestApp App, MusicPageViewModel Music, BB702ABluetoothDevice Swing)> OpenMusicPage(
         Func<BB702ABluetoothDevice, Task>? beforehand = null)
     {
-        TestApp.Fresh();
-        await TestApp.SavedProduct("Nursery swing");
-        var app = TestApp.Start(fresh: false);
-        var remote = await app.OpenSwingRemote("Nursery swing");
-        await TestApp.Connect(remote);
+        var (app, remote) = await TestApp.StartOnSwingRemote(connected: true);
         var swing = (BB702ABluetoothDevice)remote.Device;
         if (beforehand != null)
             await beforehand(swing);

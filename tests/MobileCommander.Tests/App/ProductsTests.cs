@@ -68,11 +68,7 @@ public class ProductsTests
     [Fact]
     public async Task Opening_a_swing_gives_its_remote_the_product_and_the_BluetoothCollector()
     {
-        TestApp.Fresh();
-        await TestApp.SavedProduct("Nursery swing");
-        var app = TestApp.Start(fresh: false);
-
-        var remote = await app.OpenSwingRemote("Nursery swing");
+        var (app, remote) = await TestApp.StartOnSwingRemote(connected: false);
 
         Assert.IsType<MobileCommander.Maui.BB702A.ProductPage>(app.Page);
         Assert.Equal("Nursery swing", remote.UserProductModel.Name);

@@ -60,11 +60,7 @@ public class RulesTests
     [InlineData(30, 3, "30m")]
     public async Task Reopened_remote_shows_the_swings_timer_minutes_on_the_slider(ushort minutes, double slider, string display)
     {
-        TestApp.Fresh();
-        await TestApp.SavedProduct("Nursery swing");
-        var app = TestApp.Start(fresh: false);
-        var remote = await app.OpenSwingRemote("Nursery swing");
-        await TestApp.Connect(remote);
+        var (app, remote) = await TestApp.StartOnSwingRemote(connected: true);
         var swing = (BB702ABluetoothDevice)remote.Device;
         await swing.ConfigureMainSwitch(MainSwitchStatus.On);
         await swing.ConfigureSwingGear(1);

@@ -7,20 +7,9 @@ namespace MobileCommander.Tests.App;
 
 public class SwingRemoteTests
 {
-    private static async Task<(TestApp App, SwingRemote Remote)> OpenRemote()
-    {
-        TestApp.Fresh();
-        await TestApp.SavedProduct("Nursery swing");
-        var app = TestApp.Start(fresh: false);
-        return (app, await app.OpenSwingRemote("Nursery swing"));
-    }
+    private static Task<(TestApp App, SwingRemote Remote)> OpenRemote() => TestApp.StartOnSwingRemote(connected: false);
 
-    private static async Task<(TestApp App, SwingRemote Remote)> ConnectedRemote()
-    {
-        var (app, remote) = await OpenRemote();
-        await TestApp.Connect(remote);
-        return (app, remote);
-    }
+    private static Task<(TestApp App, SwingRemote Remote)> ConnectedRemote() => TestApp.StartOnSwingRemote(connected: true);
 
     [Fact]
     public async Task Connect_finds_the_swing_saves_its_Guid_on_the_product_and_shows_Connected()

@@ -56,7 +56,7 @@ public class DeviceLayerTests
     }
 
     [Fact]
-    public async Task Connect_Disconnect_and_Reconnect_raise_their_events()
+    public async Task Connect_Disconnect_and_Reconnect_raise_their_events_and_a_connected_device_is_paired()
     {
         var events = new List<string>();
         var swing = new BB702ABluetoothDevice(_radio.Swing);
@@ -65,6 +65,7 @@ public class DeviceLayerTests
 
         await swing.Connect();
         Assert.True(swing.IsConnected);
+        Assert.Equal([_radio.Swing], new BluetoothScanner().GetConnectedOrPairedDevices());
         await swing.Disconnect();
         Assert.False(swing.IsConnected);
         await swing.Reconnect();
