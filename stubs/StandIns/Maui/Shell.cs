@@ -100,9 +100,8 @@ namespace Microsoft.Maui.Controls
             else if (location.StartsWith("//"))
             {
                 string[] parts = location[2..].Split('/');
-                ShellContent root = Items.FirstOrDefault(item => item.Route == parts[0])
-                    ?? throw new ArgumentException($"unable to figure out route for: {location}", nameof(state));
-                if (_stack.Count == 0 || _stack[0].GetType() != root.ContentTemplate!.Type)
+                ShellContent root = Items.FirstOrDefault(item => item.Route == parts[0]) ?? throw UnknownRoute(location);
+                if (_stack[0].GetType() != root.ContentTemplate!.Type)
                 {
                     _stack.Clear();
                     _stack.Add(Create(root.ContentTemplate!.Type));
@@ -116,8 +115,7 @@ namespace Microsoft.Maui.Controls
             }
             else
             {
-                _stack.Add(Create(Routing.Routes.TryGetValue(location, out Type? type)
-                    ? type : throw new ArgumentException($"unable to figure out route for: {location}", nameof(state))));
+                _stack.Add(Create(Routing.Routes.TryGetValue(location, out Type? type) ? type : throw UnknownRoute(location)));
             }
 
             Page arriving = CurrentPage;
@@ -132,6 +130,11 @@ namespace Microsoft.Maui.Controls
                 arriving.SendAppearing();
             }
             return Task.CompletedTask;
+        }
+
+        private static ArgumentException UnknownRoute(string location)
+        {
+            return new ArgumentException($"unable to figure out route for: {location}", "state");
         }
 
         private static Page Create(Type type)
