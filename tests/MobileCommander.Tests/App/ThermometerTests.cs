@@ -7,6 +7,7 @@ using MobileCommander.Maui.Services;
 using MobileCommander.Maui.ViewModels;
 using MobileCommander.Maui.ViewModels.DMT4760B;
 using MobileCommander.Maui.Views.DMT4760B;
+using Plugin.BLE.Abstractions.Contracts;
 using ThermometerPage = MobileCommander.Maui.ViewModels.DMT4760B.ProductPageViewModel;
 
 namespace MobileCommander.Tests.App;
@@ -85,9 +86,13 @@ public class ThermometerTests
     }
 
     [Fact]
-    public async Task Recording_with_no_thermometer_in_range_or_no_reading_saves_nothing_and_says_so()
+    public async Task Recording_with_the_radio_off_no_thermometer_in_range_or_no_reading_saves_nothing_and_says_so()
     {
         var (app, page, _) = await OpenThermometer();
+        app.Radio.State = BluetoothState.Off;
+        await page.RecordTemperatureCommand.ExecuteAsync(null);
+
+        app.Radio.State = BluetoothState.On;
         app.Radio.Thermometer.InRange = false;
         app.Radio.Adapter.ScanTimeout = 100;
         await page.RecordTemperatureCommand.ExecuteAsync(null);
@@ -98,6 +103,7 @@ public class ThermometerTests
 
         Assert.Empty(await app.Database.GetAsync<TemperatureReading>());
         Assert.Collection(Page.Alerts,
+            alert => Assert.Equal("Error: Please enable Bluetooth on your device", alert),
             alert => Assert.StartsWith("Error: No thermometer found", alert),
             alert => Assert.StartsWith("Error: The thermometer gave no reading", alert));
     }
@@ -150,8 +156,11 @@ public class ThermometerTests
         await calendar.GoToAddCalendarEventCommand.ExecuteAsync(null);
 
         var addEvent = app.ViewModel<AddCalendarEventPageViewModel>();
+        var announced = new List<string?>();
+        addEvent.PropertyChanged += (_, e) => announced.Add(e.PropertyName);
         await addEvent.AppearingCommand.ExecuteAsync(null);
 
+        Assert.Equal([nameof(addEvent.Moods), nameof(addEvent.Symptoms)], announced);
         Assert.Equal(["Happy", "Tired", "Stressed", "Sad"], addEvent.Moods.Select(m => m.Name));
         Assert.Equal(["Cramping", "Bloating", "Acne", "Headache"], addEvent.Symptoms.Select(s => s.Name));
     }

@@ -120,9 +120,10 @@ public class DeviceLayerTests
         await swing.ConfigureAudioInputMode(AudioInputMode.USB);
         await swing.ConfigureAudioPlaybackMode(AudioPlaybackMode.RandomPlay);
         await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.StartPlaying);
-        await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.NextSong);
-        await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.NextSong);
+        for (int i = 0; i < 12; i++)
+            await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.NextSong);
         await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.PreviousSong);
+        _radio.Swing.ClassicBluetoothStatus = 1;
         await swing.ConfigureAudioVolumeControl(AudioVolumeControl.EighthGear);
         await swing.QueryBluetoothMusicSynchronizationStatus();
 
@@ -130,7 +131,8 @@ public class DeviceLayerTests
         Assert.Equal(AudioInputMode.USB, status.AudioInputMode);
         Assert.Equal(AudioPlaybackMode.RandomPlay, status.PlaybackMode);
         Assert.Equal(CurrentMusicPlaybackState.Playing, status.CurrentMusicPlaybackState);
-        Assert.Equal(2, status.AudioTrackNumber);
+        Assert.Equal(12, status.AudioTrackNumber);
+        Assert.Equal(ClassicBluetoothStatus.Connected, status.ClassicBluetoothStatus);
         Assert.Equal(AudioVolumeControl.EighthGear, status.VolumeRange);
 
         await swing.ConfigureAudioPlaybackControl(AudioPlaybackControl.TemporaryPlayback);

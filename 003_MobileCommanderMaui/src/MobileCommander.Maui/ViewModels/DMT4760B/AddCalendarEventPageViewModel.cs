@@ -29,7 +29,7 @@ public partial class AddCalendarEventPageViewModel: ObservableObject
     public ICollection<Mood> Moods
     {
         get { return _moods; }
-        set { _moods = value; }
+        set { SetProperty(ref _moods, value); }
     }
 
     private ICollection<Symptom> _symptoms = new List<Symptom>();
@@ -37,7 +37,7 @@ public partial class AddCalendarEventPageViewModel: ObservableObject
     public ICollection<Symptom> Symptoms
     {
         get { return _symptoms; }
-        set { _symptoms = value; }
+        set { SetProperty(ref _symptoms, value); }
     }
 
 

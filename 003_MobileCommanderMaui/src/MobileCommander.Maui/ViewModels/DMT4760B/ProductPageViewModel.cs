@@ -49,6 +49,11 @@ public partial class ProductPageViewModel : ObservableObject
     {
         var expectedDeviceName = DMT4760BBluetoothDevice.GetExpectedDeviceName();
         var scanner = new BluetoothScanner();
+        if (!scanner.BluetoothLE.IsOn)
+        {
+            await _dialogService.ShowAlertAsync("Please enable Bluetooth on your device", "Error", "OK");
+            return;
+        }
         scanner.DeviceDiscovered += async (sender, args) => await scanner.StopScan();
         await scanner.ScanSpecific(expectedDeviceName);
 
