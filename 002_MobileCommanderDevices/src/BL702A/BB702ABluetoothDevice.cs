@@ -129,6 +129,11 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
    {
       var parsed = "";
 
+      if (bytes.Length < 11)
+      {
+         return parsed;
+      }
+
       for (var i = 5; i < 11; i++)
       {
          parsed += bytes[i].ToString("X2");
@@ -258,6 +263,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       var filenameByteList = new byte[GetFilenameLength(response)];
 
       var _englishEncoder = Encoding.Unicode;
+      var encoder = _englishEncoder;
 
       var counter = 0;
       foreach (var bytes in response)
@@ -265,12 +271,12 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
 
          if (bytes[3] == 0x01)
          {
-            var encoder = Encoding.Unicode;
+            encoder = Encoding.Unicode;
          }
 
          if (bytes[3] == 0x02)
          {
-            var encoder = Encoding.GetEncoding("GBK");
+            encoder = Encoding.GetEncoding("GBK");
          }
 
          for (var i = 5; i < bytes.Length; i++)
@@ -280,7 +286,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
          }
       }
 
-      return BitConverter.ToString(filenameByteList);
+      return encoder.GetString(filenameByteList);
    }
 
    private int GetFilenameLength(List<byte[]> byteArrayList)
@@ -320,7 +326,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
 
       if (response.Length == 6)
       {
-         await QueryBLESynchronizationStatus();
+         response = await WriteAndCheckResponse(BB702ACommands.QueryBLESynchronizationStatus);
       }
 
       if (response.Length == 0)

@@ -48,12 +48,13 @@ public class BLESynchronizationStatus
          MainSwitchStatus = (MainSwitchStatus)hasMainSwitchStatus;
          OperatingMode = (OperatingMode)hasOperatingMode;
          SwingGearStatus = (SwingGearStatus)hasSwingGearStatus;
-         TimingTime = Convert.ToUInt16(hasTimingTime[1]);
-         CountdownTimeRemaining = Convert.ToUInt16(hasCountdownTimeRemaining[1]);
+         TimingTime = (ushort)(hasTimingTime[0] << 8 | hasTimingTime[1]);
+         CountdownTimeRemaining = (ushort)(hasCountdownTimeRemaining[0] << 8 | hasCountdownTimeRemaining[1]);
          SwingSwitchStatus = (SwingSwitchStatus)hasSwingSwitchStatus;
       }
-      catch (Exception)
+      catch (Exception e)
       {
+         throw new FormatException($"Not a BLE synchronization status: {BitConverter.ToString(Bytes)}", e);
       }
    }
 }

@@ -49,12 +49,13 @@ public class BluetoothMusicSynchronizationStatus
          AudioInputMode = (AudioInputMode)hasAudioInputMode;
          PlaybackMode = (AudioPlaybackMode)hasPlaybackMode;
          VolumeRange = (AudioVolumeControl)hasVolumeRange;
-         AudioTrackNumber = Convert.ToUInt16(BitConverter.ToString(hasAudioTrackNumber).Replace("-",""));
+         AudioTrackNumber = (ushort)(hasAudioTrackNumber[0] << 8 | hasAudioTrackNumber[1]);
          ClassicBluetoothStatus = (ClassicBluetoothStatus)hasClassicBluetoothStatus;
          UsbOnlineStatus = (UsbOnlineStatus)hasUsbOnlineStatus;
       }
-      catch (Exception)
+      catch (Exception e)
       {
+         throw new FormatException($"Not a Bluetooth music synchronization status: {BitConverter.ToString(Bytes)}", e);
       }
    }
 }

@@ -46,8 +46,8 @@ namespace MobileCommander.Devices
             Adapter = CrossBluetoothLE.Current.Adapter;
             State = BluetoothLE.State;
             BluetoothLE.StateChanged += OnBLEStateChanged;
-            Adapter.DeviceConnected += (sender, eventArgs) => OnDeviceConnected();
-            Adapter.DeviceDisconnected += (sender, eventArgs) => OnDeviceDisconnected();
+            Adapter.DeviceConnected += (sender, eventArgs) => { if (eventArgs.Device.Id == Id) OnDeviceConnected(); };
+            Adapter.DeviceDisconnected += (sender, eventArgs) => { if (eventArgs.Device.Id == Id) OnDeviceDisconnected(); };
         }
 
         public virtual void OnBLEStateChanged(object? sender, BluetoothStateChangedArgs eventArgs)

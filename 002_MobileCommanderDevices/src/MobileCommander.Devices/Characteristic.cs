@@ -2,6 +2,7 @@ using MobileCommander.Devices.Interfaces;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -15,6 +16,7 @@ namespace MobileCommander.Devices
         public ICharacteristic InnerCharacteristic { get; set; }
         public byte[] Value { get; private set; } = [];
         public byte[] PreviousValue { get; private set; } = [];
+        private readonly ConcurrentQueue<byte[]> _updates = new();
 
         public Characteristic(IBluetoothDevice device, ICharacteristic characteristic)
         {
@@ -25,13 +27,13 @@ namespace MobileCommander.Devices
         public virtual void OnNotifyUpdate(object? sender, byte[] bytes)
         {
             NotifyUpdate?.Invoke(sender, bytes);
-            Device.OnDeviceNotificationReceived(bytes);
         }
 
         private void NotifyValueUpdated(object? sender, CharacteristicUpdatedEventArgs args)
         {
             PreviousValue = Value;
             Value = args.Characteristic.Value;
+            _updates.Enqueue(Value);
             OnNotifyUpdate(this, Value);
         }
         public async Task StartUpdates()
@@ -70,8 +72,9 @@ namespace MobileCommander.Devices
             TimeSpan timeout = TimeSpan.FromSeconds(timeoutInSeconds);
             DateTime start = DateTime.Now;
 
-            // Wait for the first packet to be sent
-            while (Value[byteFlagIndex] != startByte && Value != PreviousValue)
+            // Wait for the first packet to be sent; every update is queued, so none is missed or taken twice
+            byte[]? packet;
+            while (!_updates.TryDequeue(out packet) || packet[byteFlagIndex] != startByte)
             {
                 if (DateTime.Now - start >= timeout)
                 {
@@ -80,23 +83,24 @@ namespace MobileCommander.Devices
                 }
                 await Task.Delay(100);
             }
-            if (Value[byteFlagIndex] == startByte && Value != PreviousValue)
-                packets.Add(Value);
+            if (packet?[byteFlagIndex] == startByte)
+                packets.Add(packet);
 
-            while (Value[byteFlagIndex] != endByte && Value != PreviousValue)
+            while (packet?[byteFlagIndex] != endByte)
             {
                 if (DateTime.Now - start >= timeout)
                 {
                     Console.WriteLine("Timeout reached.");
                     break;
                 }
-                if (Value[byteFlagIndex] == midByte && Value != PreviousValue)
-                    packets.Add(Value);
-                await Task.Delay(100);
+                if (_updates.TryDequeue(out packet) && packet[byteFlagIndex] == midByte)
+                    packets.Add(packet);
+                else if (packet == null)
+                    await Task.Delay(100);
             }
 
-            if (Value[byteFlagIndex] == endByte && Value != PreviousValue)
-                packets.Add(Value);
+            if (packet?[byteFlagIndex] == endByte)
+                packets.Add(packet);
 
             return packets;
         }

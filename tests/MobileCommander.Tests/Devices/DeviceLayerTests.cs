@@ -62,6 +62,9 @@ public class DeviceLayerTests
         var swing = new BB702ABluetoothDevice(_radio.Swing);
         swing.DeviceConnected += () => events.Add("connected");
         swing.DeviceDisconnected += () => events.Add("disconnected");
+        var thermometer = new DMT4760BBluetoothDevice(_radio.Thermometer);
+        thermometer.DeviceConnected += () => events.Add("thermometer connected");
+        thermometer.DeviceDisconnected += () => events.Add("thermometer disconnected");
 
         await swing.Connect();
         Assert.True(swing.IsConnected);
@@ -96,20 +99,27 @@ public class DeviceLayerTests
         await swing.ConfigureMainSwitch(MainSwitchStatus.On);
         await swing.ConfigureRockingChairOperatingMode(OperatingMode.Sleep);
         await swing.ConfigureSwingGear(3);
-        await swing.ConfigureTimingTime(30);
+        await swing.ConfigureTimingTime(300);
         await swing.ConfigureSwingState(SwingSwitchStatus.On);
+        _radio.Swing.ShortStatusReplies = 1;   // a 6-byte reply is asked again
         await swing.QueryBLESynchronizationStatus();
 
         var status = swing.BLESynchronizationStatus;
         Assert.Equal(MainSwitchStatus.On, status.MainSwitchStatus);
         Assert.Equal(OperatingMode.Sleep, status.OperatingMode);
         Assert.Equal(SwingGearStatus.ThirdGear, status.SwingGearStatus);
-        Assert.Equal(30, status.TimingTime);
+        Assert.Equal(300, status.TimingTime);
+        Assert.Equal(300, status.CountdownTimeRemaining);
         Assert.Equal(SwingSwitchStatus.On, status.SwingSwitchStatus);
 
         await swing.ConfigureRockingChairOperatingMode(OperatingMode.Normal);
         await swing.QueryBLESynchronizationStatus();
         Assert.Equal(OperatingMode.Normal, swing.BLESynchronizationStatus.OperatingMode);
+
+        // a second 6-byte reply is no status: it is not read as one, nor asked for without end
+        _radio.Swing.ShortStatusReplies = 2;
+        await Assert.ThrowsAsync<FormatException>(swing.QueryBLESynchronizationStatus);
+        Assert.Equal(SwingGearStatus.ThirdGear, swing.BLESynchronizationStatus.SwingGearStatus);
     }
 
     [Fact]
@@ -144,13 +154,35 @@ public class DeviceLayerTests
     public async Task Mac_address_firmware_version_playing_filename_and_key_sound()
     {
         var swing = await ConnectedSwing();
+        int notifications = 0;
+        swing.DeviceNotificationReceived += _ => notifications++;
 
         Assert.Equal("A4C1380B702A", await swing.RequestMacAddress());
+        Assert.Equal(1, notifications);
         Assert.Equal("01-07", await swing.GetCurrentFirmwareVersion());
-        Assert.Equal(BitConverter.ToString(System.Text.Encoding.Unicode.GetBytes("lullaby.mp3")),
-            await swing.GetCurrentPlayingFilename());
+        Assert.Equal("lullaby.mp3", await swing.GetCurrentPlayingFilename());
         await swing.PlayKeySound();
         Assert.Equal(1, _radio.Swing.KeySoundsPlayed);
+
+        _radio.Swing.InRange = false;   // no reply
+        Assert.Equal("", await swing.RequestMacAddress());
+    }
+
+    [Fact]
+    public async Task WaitForUpdatePacketized_collects_each_packet_once_however_fast_they_come()
+    {
+        var swing = await ConnectedSwing();
+        _radio.Swing.PlayingFilename = "rock-a-bye baby on the tree top.mp3";   // five packets
+        var service = await swing.GetServiceByGuid(swing.ServiceGuid);
+        var notify = await swing.GetCharacteristicByGuid(service, swing.NotifyCharacteristicGuid);
+        var write = await swing.GetCharacteristicByGuid(service, swing.WriteCharacteristicGuid);
+
+        await notify.StartUpdates();
+        await write.Write([0x55, 0xE0, 0x04, 0x00, 0xE4]);
+        var packets = await notify.WaitForUpdatePacketized(3, 1, 2, 4);
+
+        Assert.Equal([1, 2, 2, 2, 4], packets.Select(p => p[3]));
+        Assert.Equal(System.Text.Encoding.Unicode.GetBytes(_radio.Swing.PlayingFilename), packets.SelectMany(p => p[5..]));
     }
 
     [Fact]
@@ -193,14 +225,17 @@ public class DeviceLayerTests
     [Fact]
     public void Status_parsers_read_each_field_at_its_place()
     {
-        var ble = new BLESynchronizationStatus([0x55, 0xF1, 0x01, 0x05, 0x08, 0x01, 0x02, 0x05, 0x00, 0x0F, 0x00, 0x0E, 0x01, 0x00]);
-        var music = new BluetoothMusicSynchronizationStatus([0x55, 0x11, 0x01, 0x05, 0x08, 0x01, 0x02, 0x00, 0x09, 0x00, 0x12, 0x01, 0x01, 0x00]);
+        var ble = new BLESynchronizationStatus([0x55, 0xF1, 0x01, 0x05, 0x08, 0x01, 0x02, 0x05, 0x01, 0x0F, 0x01, 0x0E, 0x01, 0x00]);
+        var music = new BluetoothMusicSynchronizationStatus([0x55, 0x11, 0x01, 0x05, 0x08, 0x01, 0x02, 0x00, 0x09, 0x00, 0x1A, 0x01, 0x01, 0x00]);
 
-        Assert.Equal((MainSwitchStatus.On, OperatingMode.Sleep, SwingGearStatus.FifthGear, (ushort)15, (ushort)14, SwingSwitchStatus.On),
+        Assert.Equal((MainSwitchStatus.On, OperatingMode.Sleep, SwingGearStatus.FifthGear, (ushort)271, (ushort)270, SwingSwitchStatus.On),
             (ble.MainSwitchStatus, ble.OperatingMode, ble.SwingGearStatus, ble.TimingTime, ble.CountdownTimeRemaining, ble.SwingSwitchStatus));
         Assert.Equal((CurrentMusicPlaybackState.Playing, AudioInputMode.MobilePhone, AudioPlaybackMode.SingleLoop, AudioVolumeControl.NinthGear,
-                (ushort)12, ClassicBluetoothStatus.Connected, UsbOnlineStatus.Offline),
+                (ushort)26, ClassicBluetoothStatus.Connected, UsbOnlineStatus.Offline),
             (music.CurrentMusicPlaybackState, music.AudioInputMode, music.PlaybackMode, music.VolumeRange,
                 music.AudioTrackNumber, music.ClassicBluetoothStatus, music.UsbOnlineStatus));
+        // a short packet is no status
+        Assert.Throws<FormatException>(() => new BluetoothMusicSynchronizationStatus([0x55, 0x11, 0x01, 0x05, 0x00, 0x16]));
+        Assert.Throws<FormatException>(() => new BLESynchronizationStatus([0x55, 0xF1, 0x01, 0x05, 0x00, 0xF6]));
     }
 }
