@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using CommunityToolkit.Maui.Alerts;
+#if ANDROID
 using Google.Android.Material.ImageView;
+#endif
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
@@ -92,10 +94,12 @@ public partial class MainPage : ContentPage
     {
         if (FindByName(buttonName) is ImageButton button)
         {
+#if ANDROID
             if (button.Handler?.PlatformView is ShapeableImageView imageView)
             {
                 imageView.ContentDescription = contentDescription;
             }
+#endif
         }
     }
 }

@@ -20,6 +20,6 @@ public partial class SelectProductPage : ContentPage
     {
         _navigationService.PopAsync();
         
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -18,6 +18,6 @@ public partial class AppearancePage : ContentPage
 	protected override bool OnBackButtonPressed()
 	{
 		_navigationService.PopAsync();
-		return base.OnBackButtonPressed();
+		return true;
 	}
 }

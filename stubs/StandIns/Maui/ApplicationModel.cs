@@ -15,10 +15,7 @@ namespace Microsoft.Maui.ApplicationModel
                 Task.FromResult(Granted ? PermissionStatus.Granted : PermissionStatus.Denied);
         }
 
-        public abstract class BasePlatformPermission : BasePermission
-        {
-            public virtual (string androidPermission, bool isRuntime)[] RequiredPermissions => [];
-        }
+        public abstract class BasePlatformPermission : BasePermission { }
 
         public class LocationWhenInUse : BasePlatformPermission { }
 

@@ -211,10 +211,14 @@ namespace Microsoft.Maui.Controls
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
 
-        // The phone's back key
+        // The phone's back key: when the page does not handle it, the Shell that shows the page goes back one page
         public bool SendBackButtonPressed()
         {
-            return OnBackButtonPressed();
+            Shell? shell = Shell.Current?.NavigationStack.Contains(this) == true ? Shell.Current : null;
+            if (OnBackButtonPressed())
+                return true;
+            shell?.GoToAsync("..");
+            return false;
         }
 
         protected virtual bool OnBackButtonPressed()

@@ -93,6 +93,13 @@ public class SettingsAndPagesTests
         var errors = await app.GoTo<ErrorPageViewModel>("//Main/AppSettings/ErrorPage");
 
         Assert.Equal(["Play failed", "Scan failed"], errors.ErrorMessages.Select(e => e.ErrorMessage));
+
+        var announced = new List<string?>();
+        errors.PropertyChanged += (_, e) => announced.Add(e.PropertyName);
+        await errors.ClearErrorsCommand.ExecuteAsync(null);
+        Assert.Equal([nameof(errors.ErrorMessages)], announced);
+        Assert.Empty(errors.ErrorMessages);
+        Assert.Empty(app.Database.Get<AppError>()!);
     }
 
     [Fact]
@@ -117,10 +124,17 @@ public class SettingsAndPagesTests
     [InlineData("//Main/AppSettings/Notifications")]
     [InlineData("//Main/AppSettings/Debug")]
     [InlineData("//Main/AppSettings/ErrorPage")]
-    [InlineData("//Main/SelectProduct")]
+    [InlineData("//Main/SelectProduct/SelectProductModel")]
+    [InlineData("//Main/AppSettings/EmailSupport")]
+    // pushed on the page below, so that a second pop would show
+    [InlineData("Main/SelectProduct")]
+    [InlineData("Main/DMT4760B/CycleSetupPage")]
+    [InlineData("Main/DMT4760B/ProductPage")]
+    [InlineData("Main/BB702A/MusicPage")]
     public async Task GoBack_and_the_back_button_each_pop_one_page(string route)
     {
         var app = TestApp.Start();
+        await app.Navigation.NavigateToAsync("//Main/AppSettings");
         await app.Navigation.NavigateToAsync(route);
         Page page = app.Page;
         int depth = app.Shell.NavigationStack.Count;

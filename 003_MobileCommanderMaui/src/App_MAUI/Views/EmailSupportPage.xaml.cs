@@ -17,6 +17,6 @@ public partial class EmailSupportPage : ContentPage
 	protected override bool OnBackButtonPressed()
 	{
 		_navigationService.PopAsync();
-		return base.OnBackButtonPressed();
+		return true;
 	}
 }

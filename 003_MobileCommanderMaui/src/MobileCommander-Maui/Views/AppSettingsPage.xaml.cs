@@ -23,6 +23,6 @@ public partial class AppSettingsPage : ContentPage
     {
         _navigationService.PopAsync();
 
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -16,6 +16,6 @@ public partial class DebugPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -19,6 +19,6 @@ public partial class ProductRegistrationPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -20,6 +20,6 @@ public partial class CycleSetupPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -22,7 +22,7 @@ public partial class AccountLoginPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 
     #endregion

@@ -14,6 +14,6 @@ public partial class SupportPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

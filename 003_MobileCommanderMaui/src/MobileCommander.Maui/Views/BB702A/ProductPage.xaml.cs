@@ -20,7 +20,7 @@ public partial class ProductPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 
     protected override void OnHandlerChanged()
@@ -38,19 +38,23 @@ public partial class ProductPage
 
     private void SetImageButtonContentDescription(string buttonName, string contentDescription)
     {
+#if ANDROID
         if (FindByName(buttonName) is Microsoft.Maui.Controls.ImageButton button &&
             button.Handler?.PlatformView is Google.Android.Material.ImageView.ShapeableImageView androidButton)
         {
             androidButton.ContentDescription = contentDescription;
         }
+#endif
     }
 
     private void SetSliderContentDescription(string sliderName, string contentDescription)
     {
+#if ANDROID
         if (FindByName(sliderName) is Microsoft.Maui.Controls.Slider slider &&
             slider.Handler?.PlatformView is Android.Widget.SeekBar androidSlider)
         {
             androidSlider.ContentDescription = contentDescription;
         }
+#endif
     }
 }

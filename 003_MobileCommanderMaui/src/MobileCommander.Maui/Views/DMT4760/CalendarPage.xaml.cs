@@ -20,6 +20,6 @@ public partial class CalendarPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _ = _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -30,6 +30,6 @@ public partial class AddCalendarEventPage : ContentPage
 	{
 		_navigationService.PopAsync();
 
-		return base.OnBackButtonPressed();
+		return true;
 	}
 }

@@ -15,6 +15,6 @@ public partial class ErrorPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _ = _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

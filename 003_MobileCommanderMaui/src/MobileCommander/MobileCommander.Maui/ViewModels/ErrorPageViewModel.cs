@@ -25,7 +25,7 @@ public partial class ErrorPageViewModel : ObservableObject
     private async Task ClearErrors()
     {
         await _database.DeleteAllAsync<AppError>();
-        ErrorMessages.Clear();
+        ErrorMessages = [];
     }
 
     [RelayCommand]

@@ -20,6 +20,6 @@ public partial class EditProductPage : ContentPage
 	
 	protected override bool OnBackButtonPressed() {
 		_navigationService.PopAsync();
-		return base.OnBackButtonPressed();
+		return true;
 	}
 }

@@ -19,6 +19,6 @@ public partial class AccountSignUpPage : ContentPage
     {
         _navigationService.PopAsync();
 
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

@@ -5,6 +5,7 @@ namespace MobileCommander.Maui.AppPermissions;
 
 internal class BluetoothPermissions : Permissions.BasePlatformPermission
 {
+#if ANDROID
     public override (string androidPermission, bool isRuntime)[] RequiredPermissions
     {
         get
@@ -26,4 +27,5 @@ internal class BluetoothPermissions : Permissions.BasePlatformPermission
             return permissions.ToArray();
         }
     }
+#endif
 }

@@ -23,6 +23,6 @@ public partial class SelectProductModelPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _ = _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 }

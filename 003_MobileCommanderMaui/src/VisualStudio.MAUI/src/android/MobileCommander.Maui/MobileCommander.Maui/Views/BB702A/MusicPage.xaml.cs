@@ -25,7 +25,7 @@ public partial class MusicPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         _navigationService.PopAsync();
-        return base.OnBackButtonPressed();
+        return true;
     }
 
     protected override void OnHandlerChanged()
@@ -55,10 +55,12 @@ public partial class MusicPage : ContentPage
             var platformView = (button as ImageButton)?.Handler?.PlatformView;
             if (platformView != null)
             {
+#if ANDROID
                 if (platformView is Google.Android.Material.ImageView.ShapeableImageView aView)
                 {
                     aView.ContentDescription = contentDescription;
                 }
+#endif
             }
         }
     }
@@ -72,10 +74,12 @@ public partial class MusicPage : ContentPage
             var platformView = (slider as Slider)?.Handler?.PlatformView;
             if (platformView != null)
             {
+#if ANDROID
                 if (platformView is Android.Widget.SeekBar aView)
                 {
                     aView.ContentDescription = contentDescription;
                 }
+#endif
             }
         }
     }
