@@ -60,8 +60,8 @@ public abstract partial class BasePageViewModel : ObservableObject
 
     public bool IsSwinging => _isSwinging;
 
-    [ObservableProperty] private string _powerButtonColorDarkMode = "#DE231D";
-    [ObservableProperty] private string _powerButtonColorLightMode = "#DE231D";
+    [ObservableProperty] private string _powerButtonColorDarkMode = Defaults.ColorPowerOffDarkMode;
+    [ObservableProperty] private string _powerButtonColorLightMode = Defaults.ColorPowerOffLightMode;
 
     public INavigationService NavigationService => _navigationService;
 

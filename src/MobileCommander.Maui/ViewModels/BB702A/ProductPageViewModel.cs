@@ -24,7 +24,7 @@ public partial class ProductPageViewModel : BasePageViewModel
 {
     [ObservableProperty]
     [NotNull]
-    private string _connectButtonText = "Connect";
+    private string _connectButtonText = Defaults.TextStatusConnect;
 
     [ObservableProperty]
     [NotNull]
@@ -39,7 +39,7 @@ public partial class ProductPageViewModel : BasePageViewModel
 
     [ObservableProperty]
     [NotNull]
-    private string _productName = "Unknown";
+    private string _productName = Defaults.TextDefaultProductName;
 
     [ObservableProperty]
     [NotNull]
@@ -76,7 +76,7 @@ public partial class ProductPageViewModel : BasePageViewModel
     {
         ConnectButtonText = text;
 
-        await Task.Delay(2000);    // allow for display
+        await Task.Delay(Defaults.SleepTwoSeconds);    // allow for display
     }
 
     public void SetScanner(BluetoothScanner scanner)

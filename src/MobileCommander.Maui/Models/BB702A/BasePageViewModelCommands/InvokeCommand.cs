@@ -10,15 +10,15 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
   {
     protected static void ModifyGUIsPowerToOff(BasePageViewModel model)
     {
-      model.PowerButtonColorLightMode = "#DE231D";
-      model.PowerButtonColorDarkMode = "#DE231D";
+      model.PowerButtonColorLightMode = Defaults.ColorPowerOffLightMode;
+      model.PowerButtonColorDarkMode = Defaults.ColorPowerOffDarkMode;
       model.SetIsOn(false);
     }
 
     protected static void ModifyGUIsPowerToOn(BasePageViewModel model)
     {
-      model.PowerButtonColorLightMode = "#34EB4F";
-      model.PowerButtonColorDarkMode = "#34EB4F";
+      model.PowerButtonColorLightMode = Defaults.ColorPowerOnLightMode;
+      model.PowerButtonColorDarkMode = Defaults.ColorPowerOnDarkMode;
       model.SetIsOn(true);
     }
 

@@ -24,7 +24,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
     protected static async Task SetDisplayToRandomPlayMode(MusicPageViewModel model)
     {
       model.LoopModeGlyph = "\ue913";
-      model.LoopModeColor = "#5d5c5b";
+      model.LoopModeColor = Defaults.DefaultNotSelectedMusicOptionColor;
     }
   }
 }

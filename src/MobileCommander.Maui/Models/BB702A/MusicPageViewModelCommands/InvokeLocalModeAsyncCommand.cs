@@ -19,9 +19,9 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
 
       if (device.IsConnected){
         await device.ConfigureAudioInputMode(AudioInputMode.Local);
-        model.USBModeButtonColor = "#5d5c5b";
-        model.MobilePhoneModeButtonColor = "#5d5c5b";
-        model.LocalModeButtonColor = "#1D8ADE";
+        model.USBModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
+        model.MobilePhoneModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
+        model.LocalModeButtonColor = Defaults.DefaultSelectedMusicOptionColor;
       } else {
         await model.ShowErrorAlertAsync("Please connect to device first");
       }

@@ -18,9 +18,9 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
             ErrorMessage.WriteDebugMessage(ex, "QueryBluetoothMusicSynchronizationStatus", "SetToMobileMode(model)");
           }
           await device.ConfigureAudioInputMode(MobileCommander.Devices.BB702A.AudioInputMode.MobilePhone);
-          model.USBModeButtonColor = "#5d5c5b";
-          model.MobilePhoneModeButtonColor = "#1D8ADE";
-          model.LocalModeButtonColor = "#5d5c5b";
+          model.USBModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
+          model.MobilePhoneModeButtonColor = Defaults.DefaultSelectedMusicOptionColor;
+          model.LocalModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
         } else {
           await model.ShowErrorAlertAsync("Please connect to device first");
         }

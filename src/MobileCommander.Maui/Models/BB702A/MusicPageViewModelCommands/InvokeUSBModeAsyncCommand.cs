@@ -19,9 +19,9 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
       if (device.IsConnected){
         await model.QueryAllBLESynchronizationStatus();
         await device.ConfigureAudioInputMode(AudioInputMode.USB);
-        model.USBModeButtonColor = "#1D8ADE";
-        model.MobilePhoneModeButtonColor = "#5d5c5b";
-        model.LocalModeButtonColor = "#5d5c5b";
+        model.USBModeButtonColor = Defaults.DefaultSelectedMusicOptionColor;
+        model.MobilePhoneModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
+        model.LocalModeButtonColor = Defaults.DefaultNotSelectedMusicOptionColor;
       } else {
         await model.ShowErrorAlertAsync("Please connect to device first");
       }

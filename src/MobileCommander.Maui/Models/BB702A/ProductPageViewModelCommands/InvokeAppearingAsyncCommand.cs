@@ -56,7 +56,7 @@ public class InvokeAppearingAsyncCommand : InvokeAsyncCommand
     private static void SetProductName(ProductPageViewModel model)
     {
         model.ProductName = model.UserProductModel is null || string.IsNullOrWhiteSpace(model.UserProductModel.Name)
-            ? "Unknown"
+            ? Defaults.TextDefaultProductName
             : $"{model.UserProductModel.Name} Remote";
     }
 
@@ -98,6 +98,6 @@ public class InvokeAppearingAsyncCommand : InvokeAsyncCommand
             model.GoToMusicPageCommand.NotifyCanExecuteChanged();
         });
 
-        model.SetConnectButtonText("Connected");
+        model.SetConnectButtonText(Defaults.TextStatusConnected);
     }
 }

@@ -31,7 +31,7 @@ public class InvokeConnectAsyncCommand : InvokeAsyncCommand
 
     private static async Task ConnectToDevice(ProductPageViewModel model)
     {
-        model.SetConnectButtonText("Connecting...");
+        model.SetConnectButtonText(Defaults.TextStatusConnecting);
         
         if (model.Device is not BB702ABluetoothDevice device)
         {

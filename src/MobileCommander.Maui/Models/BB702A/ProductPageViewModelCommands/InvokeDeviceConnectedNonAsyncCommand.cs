@@ -12,7 +12,7 @@ public class InvokeDeviceConnectedNonAsyncCommand : InvokeNonAsyncCommand
             model.GoToMusicPageCommand.NotifyCanExecuteChanged();
         });
 
-        model.SetConnectButtonText("Connected");
+        model.SetConnectButtonText(Defaults.TextStatusConnected);
         model.IsDeviceConnected = true;
     }
 

@@ -12,7 +12,7 @@ public class InvokeDeviceDisconnectedNonAsyncCommand : InvokeNonAsyncCommand
             model.GoToMusicPageCommand.NotifyCanExecuteChanged();
         });
 
-        model.SetConnectButtonText("Disconnecting...");
+        model.SetConnectButtonText(Defaults.TextStatusDisconnecting);
     }
 
     public override void Execute(ProductPageViewModel productPageViewModel)

@@ -12,7 +12,7 @@ public class InvokeNonAsyncScanTimeOutCommand : InvokeNonAsyncDeviceEventArgsCom
         
         model.ShowErrorAlert(
             "No Devices Found.\n\nThe connection may be hung or cached. Please disable and re-enable Bluetooth on your device. Make sure your device is powered on and that you have not already created a remote for your device.");
-        model.SetConnectButtonText("Rescan");
+        model.SetConnectButtonText(Defaults.TextStatusRescan);
     }
 
     public override void Execute(ProductPageViewModel productPageViewModel, object sender, EventArgs e)

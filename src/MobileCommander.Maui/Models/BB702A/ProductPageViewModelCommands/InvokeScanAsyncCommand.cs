@@ -20,7 +20,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
             return;
         }
 
-        model.SetConnectButtonText("Disconnecting...");
+        model.SetConnectButtonText(Defaults.TextStatusDisconnecting);
         await PerformDisconnection(model, device);
     }
 
@@ -40,7 +40,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
     private static bool GetIsConnectedDevicesAvailable(ProductPageViewModel model)
     {
-        model.SetConnectButtonText("Scanning ...");
+        model.SetConnectButtonText(Defaults.TextStatusScanning);
         return model.Scanner.Adapter.ConnectedDevices.Any();
     }
 
@@ -75,7 +75,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
     private static async Task HandleNoAvailableDevices(ProductPageViewModel model)
     {
-        model.SetConnectButtonText("Rescan");
+        model.SetConnectButtonText(Defaults.TextStatusRescan);
         await model.ShowErrorAlertAsync(
             "No Unregistered Devices. Make sure your device is powered on and that you have not already created a remote for your device.");
     }
@@ -101,7 +101,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
     private static async Task PerformDeviceScanning(ProductPageViewModel model)
     {
-        model.SetConnectButtonText("Scanning ...");
+        model.SetConnectButtonText(Defaults.TextStatusScanning);
         await model.Scanner.ScanSpecific(model.ExpectedDeviceName);
     }
 
@@ -115,9 +115,9 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
         Models.BB702A.BasePageViewModelCommands.InvokeCommand.ModifyGUIsPowerToOff(model);
         InvokeCommand.ModifyGUIsSetSwingSpeed(model, 0);
 
-        await Task.Delay(2000);
+        await Task.Delay(Defaults.SleepTwoSeconds);
 
-        model.SetConnectButtonText("Connect");
+        model.SetConnectButtonText(Defaults.TextStatusDisconnected);
         model.IsDeviceConnected = true;
     }
 
@@ -131,10 +131,10 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
             await InvokeCommand.RefreshControlsAsync(model, true);
             await InvokeCommand.DisableMusicIfStreamingFromDevice(model);
-            model.SetConnectButtonText("Connected");
+            model.SetConnectButtonText(Defaults.TextStatusConnected);
         }
         else
-            model.SetConnectButtonText("Connect");
+            model.SetConnectButtonText(Defaults.TextStatusConnect);
 
         model.IsDeviceConnected = true;
     }
@@ -176,7 +176,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
             return;
         }
 
-        await model.SetConnectButtonTextAsync("Reconnecting...");
+        await model.SetConnectButtonTextAsync(Defaults.TextStatusReconnecting);
         await PerformReconnection(model, device);
     }
 
@@ -195,7 +195,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
     private static bool ShouldDisconnect(ProductPageViewModel model)
     {
         return Models.BB702A.BasePageViewModelCommands.InvokeCommand.GetIsDeviceReady(model) &&
-               model.ConnectButtonText.Equals("Connected");
+               model.ConnectButtonText.Equals(Defaults.TextStatusConnected);
     }
 
     private static bool ShouldScanForDevices(ProductPageViewModel model)

@@ -45,8 +45,8 @@ public class InvokeSleepAsyncCommand : InvokeAsyncCommand
         }
 
         InvokeCommand.SetToSleepAppearance(model);
-        await InvokeCommand.SetSwingSpeedTo(model, 2);
-        await InvokeCommand.SetSwingTimerTo(model, 15);
+        await InvokeCommand.SetSwingSpeedTo(model, Defaults.DefaultSleepSwingSpeed);
+        await InvokeCommand.SetSwingTimerTo(model, Defaults.DefaultSleepTimer);
         model.SetIsSwinging(true);
 
         await device.ConfigureRockingChairOperatingMode(Devices.BB702A.OperatingMode.Sleep);
