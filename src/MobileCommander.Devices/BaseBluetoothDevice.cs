@@ -120,8 +120,7 @@ namespace MobileCommander.Devices
         {
             try
             {
-                IDevice inner = await Adapter.ConnectToKnownDeviceAsync(Id);
-                InnerDevice = inner;
+                InnerDevice = await Adapter.ConnectToKnownDeviceAsync(Id);
             }
             catch (DeviceConnectionException)
             {

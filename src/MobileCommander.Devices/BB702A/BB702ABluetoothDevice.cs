@@ -111,11 +111,6 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
 
    private void OnNotifyUpdate(object? sender, byte[] bytes)
    {
-      if (sender != null)
-      {
-         var characteristic = (Characteristic)sender;
-      }
-
       OnDeviceNotificationReceived(bytes);
    }
 
@@ -262,8 +257,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
    {
       var filenameByteList = new byte[GetFilenameLength(response)];
 
-      var _englishEncoder = Encoding.Unicode;
-      var encoder = _englishEncoder;
+      var encoder = Encoding.Unicode;
 
       var counter = 0;
       foreach (var bytes in response)

@@ -38,19 +38,12 @@ public class BLESynchronizationStatus
    {
       try
       {
-         var hasMainSwitchStatus = Bytes[5];
-         var hasOperatingMode = Bytes[6];
-         var hasSwingGearStatus = Bytes[7];
-         var hasTimingTime = new byte[2] { Bytes[8], Bytes[9] };
-         var hasCountdownTimeRemaining = new byte[2] { Bytes[10], Bytes[11] };
-         var hasSwingSwitchStatus = Bytes[12];
-
-         MainSwitchStatus = (MainSwitchStatus)hasMainSwitchStatus;
-         OperatingMode = (OperatingMode)hasOperatingMode;
-         SwingGearStatus = (SwingGearStatus)hasSwingGearStatus;
-         TimingTime = (ushort)(hasTimingTime[0] << 8 | hasTimingTime[1]);
-         CountdownTimeRemaining = (ushort)(hasCountdownTimeRemaining[0] << 8 | hasCountdownTimeRemaining[1]);
-         SwingSwitchStatus = (SwingSwitchStatus)hasSwingSwitchStatus;
+         MainSwitchStatus = (MainSwitchStatus)Bytes[5];
+         OperatingMode = (OperatingMode)Bytes[6];
+         SwingGearStatus = (SwingGearStatus)Bytes[7];
+         TimingTime = (ushort)(Bytes[8] << 8 | Bytes[9]);
+         CountdownTimeRemaining = (ushort)(Bytes[10] << 8 | Bytes[11]);
+         SwingSwitchStatus = (SwingSwitchStatus)Bytes[12];
       }
       catch (Exception e)
       {

@@ -37,21 +37,13 @@ public class BluetoothMusicSynchronizationStatus
    {
       try
       {
-         var hasCurrentMusicPlaybackState = Bytes[5];
-         var hasAudioInputMode = Bytes[6];
-         var hasPlaybackMode = Bytes[7];
-         var hasVolumeRange = Bytes[8];
-         var hasAudioTrackNumber = new byte[2] { Bytes[9], Bytes[10] };
-         var hasClassicBluetoothStatus = Bytes[11];
-         var hasUsbOnlineStatus = Bytes[12];
-
-         CurrentMusicPlaybackState = (CurrentMusicPlaybackState)(hasCurrentMusicPlaybackState);
-         AudioInputMode = (AudioInputMode)hasAudioInputMode;
-         PlaybackMode = (AudioPlaybackMode)hasPlaybackMode;
-         VolumeRange = (AudioVolumeControl)hasVolumeRange;
-         AudioTrackNumber = (ushort)(hasAudioTrackNumber[0] << 8 | hasAudioTrackNumber[1]);
-         ClassicBluetoothStatus = (ClassicBluetoothStatus)hasClassicBluetoothStatus;
-         UsbOnlineStatus = (UsbOnlineStatus)hasUsbOnlineStatus;
+         CurrentMusicPlaybackState = (CurrentMusicPlaybackState)Bytes[5];
+         AudioInputMode = (AudioInputMode)Bytes[6];
+         PlaybackMode = (AudioPlaybackMode)Bytes[7];
+         VolumeRange = (AudioVolumeControl)Bytes[8];
+         AudioTrackNumber = (ushort)(Bytes[9] << 8 | Bytes[10]);
+         ClassicBluetoothStatus = (ClassicBluetoothStatus)Bytes[11];
+         UsbOnlineStatus = (UsbOnlineStatus)Bytes[12];
       }
       catch (Exception e)
       {

@@ -118,8 +118,6 @@ namespace MobileCommander.Devices.DMT4760B
         }
         private void OnNotifyUpdate(object? sender, byte[] bytes)
         {
-            Characteristic? characteristic = (Characteristic?)sender;
-
             OnDeviceNotificationReceived(bytes);
         }
 

@@ -117,8 +117,7 @@ namespace MobileCommander.Maui.ViewModels
         
         private void SetNotificationReceivedText(byte[] bytes)
         {
-            string bytesToHex = BitConverter.ToString(bytes);
-            MacAddressRequestResponseText = bytesToHex;
+            MacAddressRequestResponseText = BitConverter.ToString(bytes);
             IsMacAddressRequestResponseLabelVisible = true;
         } 
 

@@ -44,14 +44,14 @@ namespace Mopups.PreBaked.PopupPages.Login
 
         protected override bool OnBackButtonPressed()
         {
-            (this.ViewModel as LoginViewModel)!.SafeCloseModal<LoginPopupPage>();
+            this.ViewModel.SafeCloseModal<LoginPopupPage>();
 
             return base.OnBackButtonPressed();
         }
 
         protected override bool OnBackgroundClicked()
         {
-            (this.ViewModel as LoginViewModel)!.SafeCloseModal<LoginPopupPage>();
+            this.ViewModel.SafeCloseModal<LoginPopupPage>();
 
             return base.OnBackgroundClicked();
         }

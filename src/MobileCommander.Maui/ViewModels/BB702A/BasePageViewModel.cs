@@ -194,8 +194,7 @@ public abstract partial class BasePageViewModel : ObservableObject
             return;
         }
 
-        var baseDevice = Device;
-        if (baseDevice is not BB702ABluetoothDevice device)
+        if (Device is not BB702ABluetoothDevice device)
         {
             await ShowInvalidDeviceAlert();
             return;
@@ -219,8 +218,8 @@ public abstract partial class BasePageViewModel : ObservableObject
             ErrorMessage.WriteDebugMessage(e, "QueryBluetoothMusicSynchronizationStatus", "QueryAllBLESynchronizationStatus()");
         }
 
-        SetIsSwinging((uint)device.BLESynchronizationStatus.SwingGearStatus != 0);
-        SetIsOn((uint)device.BLESynchronizationStatus.MainSwitchStatus != 0);
+        SetIsSwinging(device.BLESynchronizationStatus.SwingGearStatus != SwingGearStatus.Off);
+        SetIsOn(device.BLESynchronizationStatus.MainSwitchStatus != MainSwitchStatus.Off);
         SetIsPlayingMusic(device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState != CurrentMusicPlaybackState.Stopped);
         SetOperatingMode(device.BLESynchronizationStatus.OperatingMode);
     }

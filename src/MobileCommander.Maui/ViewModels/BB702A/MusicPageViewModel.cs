@@ -209,7 +209,7 @@ namespace MobileCommander.Maui.ViewModels.BB702A
                 ErrorMessage.WriteDebugMessage(ex, "QueryBLESynchronizationStatus", "AudioVolumeSliderValueChanged()");
             }
 
-            await device.ConfigureAudioVolumeControl((AudioVolumeControl)(byte)(int)this.AudioVolumeSliderValue);
+            await device.ConfigureAudioVolumeControl((AudioVolumeControl)(byte)this.AudioVolumeSliderValue);
         }
 
         [RelayCommand]

@@ -163,10 +163,9 @@ public partial class ChartPageViewModel : ObservableObject
         float integerPart = (float)Math.Truncate(roundedValue);
         float decimalPart = (float)(roundedValue - integerPart);
 
-        var integerPart2 = Math.Round(integerPart, 0);
         float integerPartToBeDeducted = 0;
 
-        integerPartToBeDeducted += integerPart2 switch
+        integerPartToBeDeducted += integerPart switch
         {
             >= 100 => 80,
             >= 90 => 80,

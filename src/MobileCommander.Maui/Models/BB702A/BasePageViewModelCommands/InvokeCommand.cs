@@ -79,8 +79,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
 
       if (device.BluetoothMusicSynchronizationStatus.ClassicBluetoothStatus == ClassicBluetoothStatus.Connected && device.BluetoothMusicSynchronizationStatus.CurrentMusicPlaybackState == CurrentMusicPlaybackState.Playing)
       {
-        var audioInputMode = device.BluetoothMusicSynchronizationStatus.AudioInputMode;
-        await device.ConfigureAudioInputMode(audioInputMode);
+        await device.ConfigureAudioInputMode(device.BluetoothMusicSynchronizationStatus.AudioInputMode);
       }
     }
 

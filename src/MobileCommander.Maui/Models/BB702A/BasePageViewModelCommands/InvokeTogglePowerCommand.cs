@@ -19,9 +19,7 @@ public class InvokeTogglePowerCommand : InvokeAsyncCommand
             return;
         }
 
-        var selectedDevice = model.Device;
-
-        if (selectedDevice is not BB702ABluetoothDevice device)
+        if (model.Device is not BB702ABluetoothDevice device)
         {
             await model.ShowInvalidDeviceAlert();
             return;
@@ -41,8 +39,7 @@ public class InvokeTogglePowerCommand : InvokeAsyncCommand
 
             if (model is MusicPageViewModel vm)
             {
-                var command = new InvokeLocalModeAsyncCommand();
-                await command.ExecuteAsync(vm);
+                await new InvokeLocalModeAsyncCommand().ExecuteAsync(vm);
             }
         }
         else

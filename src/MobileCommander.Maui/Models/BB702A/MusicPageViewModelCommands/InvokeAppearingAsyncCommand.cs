@@ -61,8 +61,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
 
             await ModifyGUIsPowerStatus(musicPageViewModel, false);
 
-            var audioVolumeControl = device.BluetoothMusicSynchronizationStatus.VolumeRange;
-            musicPageViewModel.AudioVolumeSliderValue = (int)audioVolumeControl;
+            musicPageViewModel.AudioVolumeSliderValue = (int)device.BluetoothMusicSynchronizationStatus.VolumeRange;
           }
         } else {
           await musicPageViewModel.ShowInvalidDeviceAlert();

@@ -21,7 +21,7 @@ namespace MobileCommander.Maui.Models.BB702A.MusicPageViewModelCommands
       if (device.IsConnected)
       {
         await model.QueryAllBLESynchronizationStatus();
-        await device.ConfigureAudioVolumeControl((AudioVolumeControl)(byte)(int)model.AudioVolumeSliderValue);
+        await device.ConfigureAudioVolumeControl((AudioVolumeControl)(byte)model.AudioVolumeSliderValue);
       } else {
         model.AudioVolumeSliderValue = 0;
         await model.ShowErrorAlertAsync("Please connect to device first");

@@ -14,8 +14,7 @@ public class InvokeNormalAsyncCommand : InvokeAsyncCommand
             return;
         }
 
-        var d = model.Device;
-        if (d is not Devices.BB702A.BB702ABluetoothDevice device)
+        if (model.Device is not Devices.BB702A.BB702ABluetoothDevice device)
         {
             await model.ShowInvalidDeviceAlert();
             return;

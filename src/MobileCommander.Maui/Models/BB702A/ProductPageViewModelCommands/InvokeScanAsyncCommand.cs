@@ -110,7 +110,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
         await InvokeCommand.DisableMusicIfStreamingFromDevice(model);
 
         await device.PlayKeySound();
-        await ((Devices.BaseBluetoothDevice)device).Disconnect();
+        await device.Disconnect();
 
         Models.BB702A.BasePageViewModelCommands.InvokeCommand.ModifyGUIsPowerToOff(model);
         InvokeCommand.ModifyGUIsSetSwingSpeed(model, 0);
@@ -123,9 +123,9 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
     private static async Task PerformReconnection(ProductPageViewModel model, Devices.BB702A.BB702ABluetoothDevice device)
     {
-        await ((Devices.BaseBluetoothDevice)device).Reconnect();
+        await device.Reconnect();
 
-        if (((Devices.BaseBluetoothDevice)device).IsConnected)
+        if (device.IsConnected)
         {
             await device.PlayKeySound();
 
@@ -169,8 +169,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
 
     private static async Task Reconnect(ProductPageViewModel model)
     {
-        var d = model.Device;
-        if (d is not Devices.BB702A.BB702ABluetoothDevice device)
+        if (model.Device is not Devices.BB702A.BB702ABluetoothDevice device)
         {
             await model.ShowInvalidDeviceAlert();
             return;

@@ -28,8 +28,7 @@ public class InvokeSwingGearAsyncCommand : InvokeAsyncCommand
             return false;
         }
 
-        var d = model.Device;
-        if (d is not Devices.BB702A.BB702ABluetoothDevice device)
+        if (model.Device is not Devices.BB702A.BB702ABluetoothDevice device)
         {
             await model.ShowInvalidDeviceAlert();
             return false;

@@ -12,8 +12,7 @@ public class InvokeTimerAsyncCommand : InvokeAsyncCommand
 
     private static async Task ConfigureDeviceTiming(ProductPageViewModel model)
     {
-        var d = model.Device;
-        if (d is not Devices.BB702A.BB702ABluetoothDevice device)
+        if (model.Device is not Devices.BB702A.BB702ABluetoothDevice device)
         {
             await model.ShowErrorAlertAsync("Unable to cast the device to the right bluetooth device");
             return;
