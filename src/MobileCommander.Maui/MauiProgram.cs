@@ -29,7 +29,7 @@ public static class MauiProgram
         builder.Services.AddSingleton<INavigationService, NavigationService>();
         builder.Services.AddSingleton<IDialogService, DialogService>();
         builder.Services.AddSingleton<ISettingsService, SettingsService>();
-        builder.Services.AddSingleton<MobileCommanderDatabase>(MobileCommanderDatabaseService._instance);
+        builder.Services.AddSingleton<MobileCommanderDatabase>(MobileCommanderDatabaseService.Instance);
         builder.Services.AddSingleton(BluetoothCollector.GetInstance());
         builder.Services.AddSingleton(new MoodRepository(Constants.DatabasePath));
         builder.Services.AddSingleton(new SymptomRepository(Constants.DatabasePath));

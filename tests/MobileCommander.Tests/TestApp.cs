@@ -42,7 +42,7 @@ public class TestApp
         AppData.Fresh();
         CrossBluetoothLE.Current.Reset();
         typeof(BluetoothCollector).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
-        MobileCommanderDatabaseService._instance = new MobileCommanderDatabase();
+        MobileCommanderDatabaseService.Instance = new MobileCommanderDatabase();
         Page.Alerts.Clear();
         Launcher.Opened.Clear();
         Toast.Shown.Clear();
@@ -72,7 +72,7 @@ public class TestApp
     public static async Task<UserProductModel> SavedProduct(string name, ProductTypeId type = ProductTypeId.BB702A)
     {
         var product = new UserProductModel { Name = name, ProductTypeId = type };
-        await MobileCommanderDatabaseService._instance.SaveAsync(product);
+        await MobileCommanderDatabaseService.Instance.SaveAsync(product);
         return product;
     }
 

@@ -236,7 +236,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
             await WriteWithoutResponse(BB702ACommands.SetAudioVolumeControlToSeventhGearCommand);
             break;
          case AudioVolumeControl.EighthGear:
-            await WriteWithoutResponse(BB702ACommands.SetAudioVolumeControlToEigthGearCommand);
+            await WriteWithoutResponse(BB702ACommands.SetAudioVolumeControlToEighthGearCommand);
             break;
          case AudioVolumeControl.NinthGear:
             await WriteWithoutResponse(BB702ACommands.SetAudioVolumeControlToNinthGearCommand);
@@ -350,10 +350,10 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       switch (operatingMode)
       {
          case OperatingMode.Normal:
-            await WriteWithoutResponse(BB702ACommands.SetOperatingModetoNormal);
+            await WriteWithoutResponse(BB702ACommands.SetOperatingModeToNormal);
             break;
          case OperatingMode.Sleep:
-            await WriteWithoutResponse(BB702ACommands.SetOperatingModetoSleep);
+            await WriteWithoutResponse(BB702ACommands.SetOperatingModeToSleep);
             break;
       }
    }

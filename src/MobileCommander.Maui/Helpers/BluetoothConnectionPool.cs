@@ -10,27 +10,27 @@ public abstract class BluetoothConnectionPool
         get => _collection;
     }
 
-    public void CleanDevice(string uniqueIdentfier)
+    public void CleanDevice(string uniqueIdentifier)
     {
-        _collection.Remove(uniqueIdentfier);
+        _collection.Remove(uniqueIdentifier);
     }
 
-    protected bool Insert(string uniqueIdentfier, IBluetoothDevice device)
+    protected bool Insert(string uniqueIdentifier, IBluetoothDevice device)
     {
-        if (_collection.ContainsKey(uniqueIdentfier))
+        if (_collection.ContainsKey(uniqueIdentifier))
         {
             return false;
         }
 
-        _collection.Add(uniqueIdentfier, device);
+        _collection.Add(uniqueIdentifier, device);
         return true;
     }
 
-    protected IBluetoothDevice? Search(string uniqueIdentfier)
+    protected IBluetoothDevice? Search(string uniqueIdentifier)
     {
-        if (_collection.ContainsKey(uniqueIdentfier))
+        if (_collection.ContainsKey(uniqueIdentifier))
         {
-            return _collection[uniqueIdentfier];
+            return _collection[uniqueIdentifier];
         }
 
         return null;

@@ -7,5 +7,5 @@ namespace MobileCommander.Maui.Services;
 /// </summary>
 public static class MobileCommanderDatabaseService
 {
-    public static MobileCommanderDatabase _instance = new();
+    public static MobileCommanderDatabase Instance = new();
 }

@@ -33,28 +33,28 @@ public partial class EditProductPageViewModel : ObservableObject
     {
         SetMainImage();
 
-        var existingProductIdentifiers = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == UserProductModel.ProductTypeId).OrderByDescending(x => x.Id).FirstOrDefault();
+        var productTypeIdCount = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == UserProductModel.ProductTypeId).OrderByDescending(x => x.Id).FirstOrDefault();
 
-        if (existingProductIdentifiers != null)
+        if (productTypeIdCount != null)
         {
-            if (existingProductIdentifiers.Count == 0)
+            if (productTypeIdCount.Count == 0)
             {
                 DeviceIdentifier = UserProductModel.Name;
             }
-            else if (existingProductIdentifiers.Count > 0)
+            else if (productTypeIdCount.Count > 0)
             {
-                DeviceIdentifier = $"{UserProductModel.Name}_{existingProductIdentifiers.Count}";
+                DeviceIdentifier = $"{UserProductModel.Name}_{productTypeIdCount.Count}";
             }
 
             if (DeviceIdentifier != UserProductModel.Name)
             {
-                var name = _database.Get<UserProductModel>().Where(x => x.Name == DeviceIdentifier);
+                var userProductModels = _database.Get<UserProductModel>().Where(x => x.Name == DeviceIdentifier);
 
-                while (name.Any())
+                while (userProductModels.Any())
                 {
-                    existingProductIdentifiers.Count++;
-                    DeviceIdentifier = $"{UserProductModel.Name}_{existingProductIdentifiers.Count}";
-                    name = _database.Get<UserProductModel>().Where(x => x.Name == DeviceIdentifier);
+                    productTypeIdCount.Count++;
+                    DeviceIdentifier = $"{UserProductModel.Name}_{productTypeIdCount.Count}";
+                    userProductModels = _database.Get<UserProductModel>().Where(x => x.Name == DeviceIdentifier);
                 }
             }
         }
@@ -76,11 +76,11 @@ public partial class EditProductPageViewModel : ObservableObject
             await IncrementProductTypeCount(UserProductModel.ProductTypeId);
         }
 
-        var existingId = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == UserProductModel.ProductTypeId).OrderByDescending(x => x.Id).FirstOrDefault();
+        var productTypeIdCount = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == UserProductModel.ProductTypeId).OrderByDescending(x => x.Id).FirstOrDefault();
 
-        if (existingId != null)
+        if (productTypeIdCount != null)
         {
-            await _database.SaveAsync(existingId);
+            await _database.SaveAsync(productTypeIdCount);
         }
 
         await _navigationService.NavigateToAsync("//Main");
@@ -88,11 +88,11 @@ public partial class EditProductPageViewModel : ObservableObject
 
     private async Task IncrementProductTypeCount(ProductTypeId productTypeId)
     {
-        var existingProductTypeIds = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == productTypeId).FirstOrDefault();
+        var productTypeIdCount = _database.Get<ProductTypeIdCount>().Where(x => x.ProductTypeId == productTypeId).FirstOrDefault();
 
-        if (existingProductTypeIds == null)
+        if (productTypeIdCount == null)
         {
-            existingProductTypeIds = new ProductTypeIdCount
+            productTypeIdCount = new ProductTypeIdCount
             {
                 ProductTypeId = productTypeId,
                 Count = 1
@@ -100,10 +100,10 @@ public partial class EditProductPageViewModel : ObservableObject
         }
         else
         {
-            existingProductTypeIds.Count++;
+            productTypeIdCount.Count++;
         }
 
-        await _database.SaveAsync(existingProductTypeIds);
+        await _database.SaveAsync(productTypeIdCount);
     }
 
     [RelayCommand]

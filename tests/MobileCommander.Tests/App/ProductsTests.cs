@@ -52,7 +52,7 @@ public class ProductsTests
         TestApp.Fresh();
         await TestApp.SavedProduct("Swing");
         await TestApp.SavedProduct("Other swing");
-        await MobileCommander.Maui.Services.MobileCommanderDatabaseService._instance.SaveAsync(
+        await MobileCommander.Maui.Services.MobileCommanderDatabaseService.Instance.SaveAsync(
             new ProductTypeIdCount { ProductTypeId = ProductTypeId.BB702A, Count = 2 });
         var app = TestApp.Start(fresh: false);
 

@@ -41,7 +41,7 @@ public class RulesTests
     public async Task New_product_name_gets_the_first_free_count_suffix(int count, string[] existing, string expected)
     {
         TestApp.Fresh();
-        var database = MobileCommanderDatabaseService._instance;
+        var database = MobileCommanderDatabaseService.Instance;
         await database.SaveAsync(new ProductTypeIdCount { ProductTypeId = ProductTypeId.BB702A, Count = count });
         foreach (string name in existing)
             await TestApp.SavedProduct(name);

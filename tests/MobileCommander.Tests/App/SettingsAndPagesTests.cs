@@ -86,8 +86,8 @@ public class SettingsAndPagesTests
     public async Task Error_page_lists_the_saved_errors()
     {
         TestApp.Fresh();
-        await MobileCommander.Maui.Services.MobileCommanderDatabaseService._instance.SaveAsync(new AppError { ErrorMessage = "Play failed" });
-        await MobileCommander.Maui.Services.MobileCommanderDatabaseService._instance.SaveAsync(new AppError { ErrorMessage = "Scan failed" });
+        await MobileCommander.Maui.Services.MobileCommanderDatabaseService.Instance.SaveAsync(new AppError { ErrorMessage = "Play failed" });
+        await MobileCommander.Maui.Services.MobileCommanderDatabaseService.Instance.SaveAsync(new AppError { ErrorMessage = "Scan failed" });
         var app = TestApp.Start(fresh: false);
 
         var errors = await app.GoTo<ErrorPageViewModel>("//Main/AppSettings/ErrorPage");

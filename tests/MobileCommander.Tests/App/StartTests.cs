@@ -12,8 +12,8 @@ public class StartTests
     public async Task App_opens_on_My_Products_with_the_products_saved_in_SQLite()
     {
         TestApp.Fresh();
-        await MobileCommanderDatabaseService._instance.SaveAsync(new UserProductModel { Name = "Nursery swing", ProductTypeId = ProductTypeId.BB702A });
-        await MobileCommanderDatabaseService._instance.SaveAsync(new UserProductModel { Name = "Thermometer", ProductTypeId = ProductTypeId.Thermometer });
+        await MobileCommanderDatabaseService.Instance.SaveAsync(new UserProductModel { Name = "Nursery swing", ProductTypeId = ProductTypeId.BB702A });
+        await MobileCommanderDatabaseService.Instance.SaveAsync(new UserProductModel { Name = "Thermometer", ProductTypeId = ProductTypeId.Thermometer });
 
         var app = TestApp.Start(fresh: false);
 

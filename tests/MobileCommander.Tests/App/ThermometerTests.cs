@@ -50,7 +50,7 @@ public class ThermometerTests
     }
 
     private static Task SaveReading(DateTime timestamp, float fahrenheit) =>
-        MobileCommanderDatabaseService._instance.SaveAsync(new TemperatureReading { ThermometerId = 1, TemperatureValue = fahrenheit, Timestamp = timestamp });
+        MobileCommanderDatabaseService.Instance.SaveAsync(new TemperatureReading { ThermometerId = 1, TemperatureValue = fahrenheit, Timestamp = timestamp });
 
     [Fact]
     public async Task Adding_two_thermometers_names_them_lists_them_and_opens_the_thermometer_page()

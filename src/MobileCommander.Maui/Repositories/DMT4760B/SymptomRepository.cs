@@ -39,9 +39,9 @@ public class SymptomRepository
     {
         var allSymptoms = await db!.Table<Symptom>().ToListAsync();
 
-        foreach (var mood in allSymptoms)
+        foreach (var symptom in allSymptoms)
         {
-            symptomList!.Add(mood);
+            symptomList!.Add(symptom);
         }
     }
 

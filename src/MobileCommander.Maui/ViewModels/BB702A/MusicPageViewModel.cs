@@ -19,7 +19,7 @@ namespace MobileCommander.Maui.ViewModels.BB702A
     public partial class MusicPageViewModel : BasePageViewModel
     {
         #region Instance Fields
-        private MobileCommanderDatabase avl = MobileCommanderDatabaseService._instance;
+        private MobileCommanderDatabase _database = MobileCommanderDatabaseService.Instance;
 
         [ObservableProperty]
         private string _playPauseControlGlyph;
@@ -168,7 +168,7 @@ namespace MobileCommander.Maui.ViewModels.BB702A
 
             } catch (Exception ex) {
 
-                await avl.SaveAsync(new AppError { ErrorMessage = "Error on BB702A Music Page: Play Button -- " + ex.Message });
+                await _database.SaveAsync(new AppError { ErrorMessage = "Error on BB702A Music Page: Play Button -- " + ex.Message });
 
             }
 

@@ -55,7 +55,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
       }
     }
 
-    protected static async Task UpdateMusicSyncronizationStatus(BasePageViewModel model, bool isCallingQueryBLESynchronizationStatus = true, bool isCallingQueryMusicSynchronizationStatus = true)
+    protected static async Task UpdateMusicSynchronizationStatus(BasePageViewModel model, bool isCallingQueryBLESynchronizationStatus = true, bool isCallingQueryMusicSynchronizationStatus = true)
     {
       var device = model.Device as BB702ABluetoothDevice;
 
@@ -64,7 +64,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
         try {
           await device.QueryBLESynchronizationStatus();
         } catch (Exception ex) {
-          ErrorMessage.WriteDebugMessage(ex, "QueryBLESynchronizationStatus", "UpdateMusicSyncronizationStatus(model)");
+          ErrorMessage.WriteDebugMessage(ex, "QueryBLESynchronizationStatus", "UpdateMusicSynchronizationStatus(model)");
         }
       }
 
@@ -73,7 +73,7 @@ namespace MobileCommander.Maui.Models.BB702A.BasePageViewModelCommands
         try {
           await device.QueryBluetoothMusicSynchronizationStatus();
         } catch (Exception ex) {
-          ErrorMessage.WriteDebugMessage(ex, "QueryBluetoothMusicSynchronizationStatus", "UpdateMusicSyncronizationStatus(model)");
+          ErrorMessage.WriteDebugMessage(ex, "QueryBluetoothMusicSynchronizationStatus", "UpdateMusicSynchronizationStatus(model)");
         }
       }
 

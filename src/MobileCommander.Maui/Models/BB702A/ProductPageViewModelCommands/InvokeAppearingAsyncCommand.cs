@@ -48,7 +48,7 @@ public class InvokeAppearingAsyncCommand : InvokeAsyncCommand
                 await new InvokeConnectAsyncCommand().ExecuteAsync(model);
             }
 
-            await InvokeCommand.UpdateMusicSyncronizationStatus(model, true, true);
+            await InvokeCommand.UpdateMusicSynchronizationStatus(model, true, true);
             await UpdateGuiToCurrentSettings(model);
         }
     }

@@ -104,10 +104,10 @@ public class InvokeNewDeviceAsyncCommand : InvokeAsyncDeviceEventArgsCommand
 
         else if (model.UserProductModel.ProductGuid == Guid.Empty)
         {
-            var productModels =
+            var productModel =
                 model.Database.Get<UserProductModel>().Where(x => x.ProductGuid == args.Device.Id).FirstOrDefault();
 
-            if (productModels == null)
+            if (productModel == null)
             {
                 await ProcessDeviceWithEmptyGuid(data);
             }
