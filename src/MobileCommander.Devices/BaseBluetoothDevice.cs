@@ -11,7 +11,7 @@ using System;
 
 namespace MobileCommander.Devices
 {
-    public class BaseBluetoothDevice : Interfaces.IBluetoothDevice
+    public class BaseBluetoothDevice : Interfaces.IBluetoothDevice, IDisposable
     {
         public event DeviceSetEventHandler? DeviceSet;
         public event DeviceConnectedEventHandler? DeviceConnected;
@@ -46,8 +46,19 @@ namespace MobileCommander.Devices
             Adapter = CrossBluetoothLE.Current.Adapter;
             State = BluetoothLE.State;
             BluetoothLE.StateChanged += OnBLEStateChanged;
-            Adapter.DeviceConnected += (sender, eventArgs) => { if (eventArgs.Device.Id == Id) OnDeviceConnected(); };
-            Adapter.DeviceDisconnected += (sender, eventArgs) => { if (eventArgs.Device.Id == Id) OnDeviceDisconnected(); };
+            Adapter.DeviceConnected += OnAdapterDeviceConnected;
+            Adapter.DeviceDisconnected += OnAdapterDeviceDisconnected;
+        }
+
+        private void OnAdapterDeviceConnected(object? sender, DeviceEventArgs eventArgs) { if (eventArgs.Device.Id == Id) OnDeviceConnected(); }
+        private void OnAdapterDeviceDisconnected(object? sender, DeviceEventArgs eventArgs) { if (eventArgs.Device.Id == Id) OnDeviceDisconnected(); }
+
+        // Releases the handlers on the radio and adapter, which outlive this device
+        public void Dispose()
+        {
+            BluetoothLE.StateChanged -= OnBLEStateChanged;
+            Adapter.DeviceConnected -= OnAdapterDeviceConnected;
+            Adapter.DeviceDisconnected -= OnAdapterDeviceDisconnected;
         }
 
         public virtual void OnBLEStateChanged(object? sender, BluetoothStateChangedArgs eventArgs)
@@ -136,6 +147,7 @@ namespace MobileCommander.Devices
             List<Service> serviceList = new();
 
             IReadOnlyList<IService> innerServices = await InnerDevice!.GetServicesAsync();
+            KnownServices.Clear();
             foreach (IService service in innerServices)
             {
                 serviceList.Add(new Service(this, service));
@@ -144,10 +156,10 @@ namespace MobileCommander.Devices
 
             return serviceList;
         }
-        public async Task<Service> GetServiceByGuid(Guid guid)
+        public async Task<Service?> GetServiceByGuid(Guid guid)
         {
-            IService innerService = await InnerDevice!.GetServiceAsync(guid);
-            return new Service(this, innerService);
+            IService? innerService = await InnerDevice!.GetServiceAsync(guid);
+            return innerService == null ? null : new Service(this, innerService);
         }
         public async Task<IReadOnlyList<Characteristic>> GetCharacteristics(Service service)
         {

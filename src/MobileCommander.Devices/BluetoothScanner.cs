@@ -99,6 +99,7 @@ namespace MobileCommander.Devices
                 await Adapter.StartScanningForDevicesAsync(scanFilterOptions);
                 return;
             }
+            IsScanning = true;
             await Adapter.StartScanningForDevicesAsync();
         }
 
@@ -114,6 +115,7 @@ namespace MobileCommander.Devices
             Adapter.ScanTimeoutElapsed -= HandleScanTimeout;
             Adapter.ScanTimeoutElapsed += HandleScanTimeout;
 
+            IsScanning = true;
             await Adapter.StartScanningForDevicesAsync(deviceFilter: x => x.Name == targetDeviceName);
         }
 
@@ -122,6 +124,7 @@ namespace MobileCommander.Devices
             Adapter.DeviceDiscovered -= DeviceAdded;
             Adapter.DeviceDiscovered += DeviceAdded;
 
+            IsScanning = true;
             await Adapter.StartScanningForDevicesAsync(deviceFilter: x => x.Id == targetDeviceGuid);
         }
 
@@ -132,9 +135,13 @@ namespace MobileCommander.Devices
         }
         private void DeviceAdded(object? sender, DeviceEventArgs e)
         {
-            BaseBluetoothDevice newDevice = new(e.Device);
-            Console.WriteLine("Device discovered: " + newDevice.Name);
-            Devices.Add(newDevice);
+            // A device found again, by this scan or an earlier one, keeps its one entry
+            if (Devices.All(device => device.Id != e.Device.Id))
+            {
+                BaseBluetoothDevice newDevice = new(e.Device);
+                Console.WriteLine("Device discovered: " + newDevice.Name);
+                Devices.Add(newDevice);
+            }
             OnDeviceDiscovered(sender, e);
         }
         public IReadOnlyList<IDevice> GetConnectedOrPairedDevices()

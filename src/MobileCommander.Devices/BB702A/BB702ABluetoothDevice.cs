@@ -55,11 +55,17 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       try
       {
          await SetServiceAndCharacteristics();
-         await NotifyCharacteristic!.StartUpdates();
-         await WriteCharacteristic!.Write(requestBytes);
-         var response = await NotifyCharacteristic.WaitForUpdate(5000);
-         await NotifyCharacteristic.StopUpdates();
-         return response;
+         try
+         {
+            await NotifyCharacteristic!.StartUpdates();
+            await WriteCharacteristic!.Write(requestBytes);
+            var response = await NotifyCharacteristic.WaitForUpdate(5000);
+            return response;
+         }
+         finally
+         {
+            await NotifyCharacteristic!.StopUpdates();
+         }
       }
       catch (Exception)
       {
@@ -72,11 +78,17 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       try
       {
          await SetServiceAndCharacteristics();
-         await NotifyCharacteristic!.StartUpdates();
-         await WriteCharacteristic!.Write(requestBytes);
-         var response = await NotifyCharacteristic.WaitForUpdate(5000);
-         await NotifyCharacteristic.StopUpdates();
-         return response;
+         try
+         {
+            await NotifyCharacteristic!.StartUpdates();
+            await WriteCharacteristic!.Write(requestBytes);
+            var response = await NotifyCharacteristic.WaitForUpdate(5000);
+            return response;
+         }
+         finally
+         {
+            await NotifyCharacteristic!.StopUpdates();
+         }
       }
       catch (Exception)
       {
@@ -88,12 +100,18 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       byte midByte, byte endByte)
    {
       await SetServiceAndCharacteristics();
-      await NotifyCharacteristic!.StartUpdates();
-      await WriteCharacteristic!.Write(requestBytes);
-      var response = await NotifyCharacteristic
-          .WaitForUpdatePacketized(byteFlagIndex, startByte, midByte, endByte, 10);
-      await NotifyCharacteristic.StopUpdates();
-      return response;
+      try
+      {
+         await NotifyCharacteristic!.StartUpdates();
+         await WriteCharacteristic!.Write(requestBytes);
+         var response = await NotifyCharacteristic
+             .WaitForUpdatePacketized(byteFlagIndex, startByte, midByte, endByte, 10);
+         return response;
+      }
+      finally
+      {
+         await NotifyCharacteristic!.StopUpdates();
+      }
    }
 
    internal async Task WriteWithoutResponse(byte[] requestBytes)
@@ -105,7 +123,7 @@ public class BB702ABluetoothDevice : BaseBluetoothDevice
       }
       catch (Exception)
       {
-         // ignored
+         OnDeviceUnknownException();
       }
    }
 

@@ -46,14 +46,20 @@ namespace MobileCommander.Devices.DMT4760B
 
                 NotifyCharacteristic!.NotifyUpdate -= OnNotifyUpdate;
                 NotifyCharacteristic!.NotifyUpdate += OnNotifyUpdate;
-                await NotifyCharacteristic!.StartUpdates();
+                try
+                {
+                    await NotifyCharacteristic!.StartUpdates();
 
-                await WriteCharacteristic!.Write(requestBytes);
+                    await WriteCharacteristic!.Write(requestBytes);
 
-                byte[] response = await NotifyCharacteristic!.WaitForUpdate();
-                await NotifyCharacteristic!.StopUpdates();
+                    byte[] response = await NotifyCharacteristic!.WaitForUpdate();
 
-                return response;
+                    return response;
+                }
+                finally
+                {
+                    await NotifyCharacteristic!.StopUpdates();
+                }
 
             }
             catch (Exception)
@@ -70,14 +76,20 @@ namespace MobileCommander.Devices.DMT4760B
 
                 NotifyCharacteristic!.NotifyUpdate -= OnNotifyUpdate;
                 NotifyCharacteristic!.NotifyUpdate += OnNotifyUpdate;
-                await NotifyCharacteristic!.StartUpdates();
+                try
+                {
+                    await NotifyCharacteristic!.StartUpdates();
 
-                await WriteCharacteristic!.Write(requestBytes);
+                    await WriteCharacteristic!.Write(requestBytes);
 
-                byte[] response = await NotifyCharacteristic!.WaitForUpdate();
-                await NotifyCharacteristic!.StopUpdates();
+                    byte[] response = await NotifyCharacteristic!.WaitForUpdate();
 
-                return response;
+                    return response;
+                }
+                finally
+                {
+                    await NotifyCharacteristic!.StopUpdates();
+                }
 
             }
             catch (Exception)
@@ -92,14 +104,20 @@ namespace MobileCommander.Devices.DMT4760B
 
             NotifyCharacteristic!.NotifyUpdate -= OnNotifyUpdate;
             NotifyCharacteristic!.NotifyUpdate += OnNotifyUpdate;
-            await NotifyCharacteristic!.StartUpdates();
+            try
+            {
+                await NotifyCharacteristic!.StartUpdates();
 
-            await WriteCharacteristic!.Write(requestBytes);
+                await WriteCharacteristic!.Write(requestBytes);
 
-            List<byte[]> response = await NotifyCharacteristic!.WaitForUpdatePacketized(byteFlagIndex, startByte, midByte, endByte);
-            await NotifyCharacteristic!.StopUpdates();
+                List<byte[]> response = await NotifyCharacteristic!.WaitForUpdatePacketized(byteFlagIndex, startByte, midByte, endByte);
 
-            return response;
+                return response;
+            }
+            finally
+            {
+                await NotifyCharacteristic!.StopUpdates();
+            }
         }
 
         internal async Task WriteWithoutResponse(byte[] requestBytes)
@@ -113,7 +131,7 @@ namespace MobileCommander.Devices.DMT4760B
             }
             catch (Exception)
             {
-
+                OnDeviceUnknownException();
             }
         }
         private void OnNotifyUpdate(object? sender, byte[] bytes)
@@ -129,12 +147,18 @@ namespace MobileCommander.Devices.DMT4760B
 
                 NotifyCharacteristic!.NotifyUpdate -= OnNotifyUpdate;
                 NotifyCharacteristic!.NotifyUpdate += OnNotifyUpdate;
-                await NotifyCharacteristic!.StartUpdates();
+                try
+                {
+                    await NotifyCharacteristic!.StartUpdates();
 
-                byte[] response = await NotifyCharacteristic!.WaitForUpdate(millisecondsMaxWaitTime);
-                await NotifyCharacteristic!.StopUpdates();
+                    byte[] response = await NotifyCharacteristic!.WaitForUpdate(millisecondsMaxWaitTime);
 
-                return response;
+                    return response;
+                }
+                finally
+                {
+                    await NotifyCharacteristic!.StopUpdates();
+                }
 
             }
             catch (Exception)

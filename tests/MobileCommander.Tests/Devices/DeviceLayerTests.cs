@@ -28,13 +28,14 @@ public class DeviceLayerTests
     {
         var found = new List<string>();
         var scanner = new BluetoothScanner();
-        scanner.DeviceDiscovered += async (_, args) => { found.Add(args.Device.Name); await scanner.StopScan(); };
+        scanner.DeviceDiscovered += async (_, args) => { found.Add(args.Device.Name + (scanner.IsScanning ? "" : " (not scanning)")); await scanner.StopScan(); };
 
         await scanner.ScanSpecific(BB702ABluetoothDevice.GetExpectedDeviceName());
         await scanner.ScanSpecific(_radio.Swing.Id);
         await scanner.Scan([SimulatedPeripheral.ServiceId]);
 
         Assert.Equal(["Dorsalix Baby Swing-BLE", "Dorsalix Baby Swing-BLE", "Dorsalix Baby Swing-BLE"], found);
+        Assert.Single(scanner.Devices);   // found three times, one entry
         Assert.Equal(_radio.Swing.Id, scanner.GetDevice("Dorsalix Baby Swing-BLE")!.Id);
         Assert.Null(scanner.GetDevice("Another swing"));
     }
@@ -65,6 +66,9 @@ public class DeviceLayerTests
         var thermometer = new DMT4760BBluetoothDevice(_radio.Thermometer);
         thermometer.DeviceConnected += () => events.Add("thermometer connected");
         thermometer.DeviceDisconnected += () => events.Add("thermometer disconnected");
+        var released = new BB702ABluetoothDevice(_radio.Swing);
+        released.DeviceConnected += () => events.Add("released device connected");
+        released.Dispose();
 
         await swing.Connect();
         Assert.True(swing.IsConnected);
@@ -75,6 +79,10 @@ public class DeviceLayerTests
 
         Assert.True(swing.IsConnected);
         Assert.Equal(["connected", "disconnected", "connected"], events);
+        Assert.Null(await swing.GetServiceByGuid(Guid.NewGuid()));
+        await swing.GetServices();
+        Assert.Single(await swing.GetServices());
+        Assert.Single(swing.KnownServices);
     }
 
     [Fact]
@@ -166,6 +174,15 @@ public class DeviceLayerTests
 
         _radio.Swing.InRange = false;   // no reply
         Assert.Equal("", await swing.RequestMacAddress());
+        bool failed = false;
+        swing.DeviceUnknownException += () => failed = true;
+        await swing.PlayKeySound();
+        Assert.True(failed);
+
+        _radio.Swing.InRange = true;    // the failed request left no updates running
+        notifications = 0;
+        await swing.RequestMacAddress();
+        Assert.Equal(1, notifications);
     }
 
     [Fact]

@@ -187,7 +187,7 @@ public class InvokeScanAsyncCommand : InvokeAsyncCommand
             return;
         }
 
-        await GetDorsalixDevices(model);
+        (await GetDorsalixDevices(model)).ForEach(device => device.Dispose());
         await ProcessDeviceConnection(model);
     }
     
