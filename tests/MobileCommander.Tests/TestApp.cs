@@ -48,6 +48,7 @@ public class TestApp
         Toast.Shown.Clear();
         Permissions.Granted = true;
         LocalNotificationCenter.Current.Enabled = false;
+        LocalNotificationCenter.Current.UserDenies = false;
     }
 
     public static TestApp Start(bool fresh = true)

@@ -58,7 +58,10 @@ public partial class AppSettingsPageViewModel : ObservableObject
             bool areNotificationsEnabled = await LocalNotificationCenter.Current.AreNotificationsEnabled();
             if (!areNotificationsEnabled)
             {
-                await LocalNotificationCenter.Current.RequestNotificationPermission();
+                if (!await LocalNotificationCenter.Current.RequestNotificationPermission())
+                {
+                    @switch.IsToggled = false;
+                }
             }
         }
         _settingsService.AreNotificationsEnabled = @switch.IsToggled;

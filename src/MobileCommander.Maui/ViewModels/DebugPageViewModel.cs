@@ -46,7 +46,8 @@ namespace MobileCommander.Maui.ViewModels
         private async Task Scan()
         {
             
-            _scanner = new BluetoothScanner();
+            _scanner ??= new BluetoothScanner();
+            _scanner.DeviceDiscovered -= AddDevice;
             _scanner.DeviceDiscovered += AddDevice;
             await _scanner.Scan();
         }
@@ -54,9 +55,17 @@ namespace MobileCommander.Maui.ViewModels
         [RelayCommand]
         private async Task Connect()
         {
+            if (Device == null)
+            {
+                SetConnectedLabel();
+                return;
+            }
             await _scanner.StopScan();
+            Device.DeviceConnected -= SetConnectedLabel;
             Device.DeviceConnected += SetConnectedLabel;
+            Device.DeviceConnectionException -= SetConnectedLabelException;
             Device.DeviceConnectionException += SetConnectedLabelException;
+            Device.DeviceUnknownException -= SetConnectedLabelException;
             Device.DeviceUnknownException += SetConnectedLabelException;
 
             await Device.Connect();
@@ -67,6 +76,12 @@ namespace MobileCommander.Maui.ViewModels
         [RelayCommand]
         private async Task SendMacAddressRequest()
         {
+            if (Device == null)
+            {
+                SetConnectedLabel();
+                return;
+            }
+            Device.DeviceNotificationReceived -= SetNotificationReceivedText;
             Device.DeviceNotificationReceived += SetNotificationReceivedText;
             await ((MobileCommander.Devices.BB702A.BB702ABluetoothDevice)Device).RequestMacAddress();
 

@@ -39,7 +39,10 @@ public partial class NotificationsPageViewModel : ObservableObject
             var needsPermissions = !await LocalNotificationCenter.Current.AreNotificationsEnabled();
             if (needsPermissions)
             {
-                await LocalNotificationCenter.Current.RequestNotificationPermission();
+                if (!await LocalNotificationCenter.Current.RequestNotificationPermission())
+                {
+                    @switch.IsToggled = false;
+                }
             }
         }
 

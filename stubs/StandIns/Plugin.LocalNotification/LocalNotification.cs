@@ -1,5 +1,5 @@
 // Stand-in for Plugin.LocalNotification, a plain one: the phone's notification permission is a flag that a
-// request grants, and that a test may set.
+// request grants, unless a test has the user deny it, and that a test may set.
 using Microsoft.Maui.Hosting;
 
 namespace Plugin.LocalNotification
@@ -14,6 +14,7 @@ namespace Plugin.LocalNotification
     public class PhoneNotifications
     {
         public bool Enabled { get; set; }
+        public bool UserDenies { get; set; }
         public int PermissionRequests { get; private set; }
 
         public Task<bool> AreNotificationsEnabled() => Task.FromResult(Enabled);
@@ -21,8 +22,8 @@ namespace Plugin.LocalNotification
         public Task<bool> RequestNotificationPermission()
         {
             PermissionRequests++;
-            Enabled = true;
-            return Task.FromResult(true);
+            Enabled = !UserDenies;
+            return Task.FromResult(Enabled);
         }
     }
 }

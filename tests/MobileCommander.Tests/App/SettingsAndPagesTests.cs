@@ -24,14 +24,20 @@ public class SettingsAndPagesTests
         var settings = await OpenAppSettings(app);
         Assert.Equal("1.0.0", settings.AppVersion);
 
+        LocalNotificationCenter.Current.UserDenies = true;
+        settings.ToggleNotificationsCommand.Execute(new Switch { IsToggled = true });
+        Assert.False(settings.AreNotificationsEnabled);
+        Assert.False(new SettingsService().AreNotificationsEnabled);
+        LocalNotificationCenter.Current.UserDenies = false;
+
         settings.ToggleNotificationsCommand.Execute(new Switch { IsToggled = true });
         Assert.True(settings.AreNotificationsEnabled);
         Assert.True(new SettingsService().AreNotificationsEnabled);
-        Assert.Equal(1, LocalNotificationCenter.Current.PermissionRequests);
+        Assert.Equal(2, LocalNotificationCenter.Current.PermissionRequests);
 
         settings.ToggleNotificationsCommand.Execute(new Switch { IsToggled = false });
         Assert.False(new SettingsService().AreNotificationsEnabled);
-        Assert.Equal(1, LocalNotificationCenter.Current.PermissionRequests);
+        Assert.Equal(2, LocalNotificationCenter.Current.PermissionRequests);
     }
 
     [Fact]
@@ -71,6 +77,9 @@ public class SettingsAndPagesTests
     {
         var app = TestApp.Start();
         var debug = await app.GoTo<DebugPageViewModel>("//Main/AppSettings/Debug");
+        await debug.ConnectCommand.ExecuteAsync(null);
+        await debug.SendMacAddressRequestCommand.ExecuteAsync(null);
+        Assert.Equal("Please scan first...", debug.ConnectLabelText);
 
         var scan = debug.ScanCommand.ExecuteAsync(null);
         await TestApp.Until(() => debug.IsFoundDeviceLabelVisible);

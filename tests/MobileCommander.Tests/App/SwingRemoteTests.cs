@@ -45,6 +45,12 @@ public class SwingRemoteTests
 
         Assert.Equal(["Error: Please enable Bluetooth on your device"], Page.Alerts);
         Assert.Equal("Connect", remote.ConnectButtonText);
+
+        app.Radio.State = BluetoothState.On;   // and turned off as the swing is found
+        app.Radio.Adapter.DeviceDiscovered += (_, _) => app.Radio.State = BluetoothState.Off;
+        await remote.ScanCommand.ExecuteAsync(null);
+        await TestApp.Until(() => Page.Alerts.Count == 2);
+        Assert.Equal("Connect", remote.ConnectButtonText);
     }
 
     [Fact]

@@ -66,8 +66,16 @@ public partial class ProductPageViewModel : ObservableObject
 
         var device = new DMT4760BBluetoothDevice(found.InnerDevice);
         await device.Connect();
-        var temperature = await device.GetTemperatureReading(true);
-        await device.Disconnect();
+        float temperature;
+        try
+        {
+            temperature = await device.GetTemperatureReading(true);
+        }
+        finally
+        {
+            await device.Disconnect();
+            device.Dispose();
+        }
 
         if (temperature == 0)
         {

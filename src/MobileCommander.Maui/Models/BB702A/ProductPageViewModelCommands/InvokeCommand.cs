@@ -245,8 +245,7 @@ public abstract class InvokeCommand : BasePageViewModelCommands.InvokeCommand
         BB702ABluetoothDevice? device = model.Device as BB702ABluetoothDevice;
         if (device == null)
         {
-            model.SetIsSwinging(false);
-            ModifyGUIsSetSwingSpeed(model, 0);
+            ModifyGUIsSetTimerSpeed(model, 0);
             return;
         }
 

@@ -25,6 +25,7 @@ public class InvokeConnectAsyncCommand : InvokeAsyncCommand
         }
         catch (Exception ex)
         {
+            model.SetConnectButtonText(Defaults.TextStatusConnect);
             await model.ShowErrorAlertAsync(ex.Message);
         }
     }
@@ -35,12 +36,14 @@ public class InvokeConnectAsyncCommand : InvokeAsyncCommand
         
         if (model.Device is not BB702ABluetoothDevice device)
         {
+            model.SetConnectButtonText(Defaults.TextStatusConnect);
             await model.ShowInvalidDeviceAlert();
             return;
         }
 
         if (device.BluetoothLE.State == Plugin.BLE.Abstractions.Contracts.BluetoothState.Off)
         {
+            model.SetConnectButtonText(Defaults.TextStatusConnect);
             await model.ShowErrorAlertAsync("Please enable Bluetooth on your device");
             return;
         }
